@@ -1,0 +1,45 @@
+using QueuingSystemSDK;
+namespace QueuingSystemWCFService
+{
+    public class WCFService : IWCFService
+    {
+        /// <summary>
+        /// Static, so every call and every service instance shares one speech controller and one
+        /// LED controller.
+        /// </summary>
+        private static SpeakControl speek = new SpeakControl();
+        private static LedControl led = new LedControl();
+        /// <summary>
+        /// Only queues the text and returns 0; this method never starts playback itself.
+        /// </summary>
+        public int Read(string text)
+        {
+            LogHelper.GetLogHelper().CreateLog(string.Format("接受同步语音通知。内容：{0}", text));
+            speek.Add(text);
+            return 0;
+        }
+        public int ReadAsync(string text)
+        {
+            LogHelper.GetLogHelper().CreateLog(string.Format("接受异步语音通知。内容：{0}", text));
+            var speakItem = speek.Add(text);
+            speek.ReadAsync(speakItem);
+            return 0;
+        }
+        public int Send(System.Collections.Generic.List<LedClient> clients,string text)
+        {
+            try
+            {
+                led.Send(clients, text);
+            }
+            catch (System.Exception ex)
+            {
+                LogHelper.GetLogHelper().CreateLog(ex.Message);
+                LogHelper.GetLogHelper().CreateLog(ex.StackTrace);
+                System.Diagnostics.EventLog.WriteEntry("QueuingSystemService", ex.ToString());
+            }
+            // Always returns 0, even when sending fails; failures show only in the log and the
+            // event log.
+            return 0;
+        }
+    }
+}

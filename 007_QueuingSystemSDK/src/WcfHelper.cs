@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.ServiceModel;
+using System.Threading.Tasks;
+
+namespace QueuingSystemSDK
+{
+    [Serializable]
+    public class WcfResult
+    {
+        public int success;
+        public string message;
+        public System.Exception exception;
+    }
+
+    public class WcfHelper
+    {
+        /// <summary>
+        ///       调用WCF服务的方法，带参数
+        /// </summary>
+        public static object ExecuteMetod<T>(string uri, string methodName, params object[] args)
+        {
+            WSHttpBinding ws = new WSHttpBinding();
+            EndpointAddress address = new EndpointAddress(uri);
+            using (ChannelFactory<T> factory = new ChannelFactory<T>(ws, address))
+            {
+                T proxy = factory.CreateChannel();
+                using (proxy as IDisposable)
+                {
+                    // The channel is aborted before rethrowing. Closing a faulted channel during
+                    // Dispose can throw and replace the original exception.
+                    try
+                    {
+                        return typeof(T).GetMethod(methodName).Invoke(proxy, args);
+                    }
+                    catch (TimeoutException)
+                    {
+                        (proxy as ICommunicationObject).Abort();
+                        throw;
+                    }
+                    catch (CommunicationException)
+                    {
+                        (proxy as ICommunicationObject).Abort();
+                        throw;
+                    }
+                    catch(Exception)
+                    {
+                        (proxy as ICommunicationObject).Abort();
+                        throw;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Calls every URL concurrently and returns once all calls have finished. An exception from
+        /// any call surfaces as an AggregateException. An empty list returns null.
+        /// </summary>
+        public static object ExecuteMethod<T>(List<string> pUrl, string pMethodName, params object[] pParams)
+        {
+            object result = null;
+            System.Threading.Tasks.Parallel.For(0, pUrl.Count, index =>
+            {
+                result = ExecuteMethod<T>(pUrl[index], pMethodName, pParams);
+            });
+
+
+            return result;
+        }
+
+        public static object ExecuteMethod<T>(string pUrl, string pMethodName, params object[] pParams)
+        {
+            // A null or empty address returns null without calling anything.
+            if (string.IsNullOrEmpty(pUrl))
+            {
+                return null;
+            }
+
+            if (pUrl.Contains(","))
+            {
+                List<string> urls = new List<string>();
+                foreach (string url in pUrl.Split(",".ToCharArray()))
+                {
+                    if (!string.IsNullOrEmpty(url) && url.StartsWith("http"))
+                    {
+                        urls.Add(url);
+                    }
+                }
+
+                return ExecuteMethod<T>(urls, pMethodName, pParams);
+            }
+
+
+            EndpointAddress address = new EndpointAddress(pUrl);
+            BasicHttpBinding ws = new BasicHttpBinding();
+            // Accepts replies up to 20971520 bytes (20 × 1024 × 1024). The binding's default is
+            // 65536.
+            ws.MaxReceivedMessageSize = 20971520;
+            using (ChannelFactory<T> factory = new ChannelFactory<T>(ws, address))
+            {
+                T proxy = factory.CreateChannel();
+                using (proxy as IDisposable)
+                {
+                    try
+                    {
+                        return typeof(T).GetMethod(pMethodName).Invoke(proxy, pParams);
+                    }
+                    catch (TimeoutException)
+                    {
+                        (proxy as ICommunicationObject).Abort();
+                        throw;
+                    }
+                    catch (CommunicationException)
+                    {
+                        (proxy as ICommunicationObject).Abort();
+                        throw;
+                    }
+                    catch (Exception ex)
+                    {
+                        // Other exceptions are swallowed and the method returns null. The
+                        // exception is rethrown only when its inner exception is
+                        // EndpointNotFoundException.
+                        if (ex.InnerException != null && ex.InnerException is EndpointNotFoundException)
+                        {
+                            throw;
+                            
+                        }
+                    }
+
+                    return null;
+
+                }
+            }
+        } 
+
+    }
+}

@@ -1,0 +1,289 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Text;
+using log4net;
+using QueuingSystemSDK;
+
+namespace TicketClient.Driver
+{
+    /// <summary>
+    /// Reader driver backed by Termb.dll; every native call expects a caller-owned byte buffer
+    /// passed by its first element plus an in/out length.
+    /// </summary>
+    public class IDCardDriver_CVR100 : IDCardDriver
+    {
+        [DllImport(@"Lib\CVR100\Termb.dll")]
+        public static extern int CVR_InitComm(int Port);
+
+        [DllImport(@"Lib\CVR100\Termb.dll")]
+        public static extern int CVR_Authenticate();
+
+        [DllImport(@"Lib\CVR100\Termb.dll")]
+        public static extern int CVR_Read_Content(int Active);
+
+        [DllImport(@"Lib\CVR100\Termb.dll")]
+        public static extern int CVR_Read_FPContent();
+
+        [DllImport(@"Lib\CVR100\Termb.dll")]
+        public static extern int CVR_FindCard();
+
+        [DllImport(@"Lib\CVR100\Termb.dll")]
+        public static extern int CVR_SelectCard();
+
+        [DllImport(@"Lib\CVR100\Termb.dll")]
+        public static extern int CVR_CloseComm();
+
+        [DllImport(@"Lib\CVR100\Termb.dll")]
+        public static extern int GetCertType(ref byte strTmp, ref int strLen);
+
+        [DllImport(@"Lib\CVR100\Termb.dll")]
+        public static extern int GetPeopleName(ref byte strTmp, ref int strLen);
+
+        [DllImport(@"Lib\CVR100\Termb.dll")]
+        public static extern int GetPeopleChineseName(ref byte strTmp, ref int strLen);
+
+        [DllImport(@"Lib\CVR100\Termb.dll")]
+        public static extern int GetPeopleNation(ref byte strTmp, ref int strLen);
+
+        [DllImport(@"Lib\CVR100\Termb.dll")]
+        public static extern int GetNationCode(ref byte strTmp, ref int strLen);
+
+        [DllImport(@"Lib\CVR100\Termb.dll", CallingConvention = CallingConvention.StdCall)]
+        public static extern int GetPeopleBirthday(ref byte strTmp, ref int strLen);
+
+        [DllImport(@"Lib\CVR100\Termb.dll", CallingConvention = CallingConvention.StdCall)]
+        public static extern int GetPeopleAddress(ref byte strTmp, ref int strLen);
+
+        [DllImport(@"Lib\CVR100\Termb.dll", CallingConvention = CallingConvention.StdCall)]
+        public static extern int GetPeopleIDCode(ref byte strTmp, ref int strLen);
+
+        [DllImport(@"Lib\CVR100\Termb.dll", CallingConvention = CallingConvention.StdCall)]
+        public static extern int GetDepartment(ref byte strTmp, ref int strLen);
+
+        [DllImport(@"Lib\CVR100\Termb.dll", CallingConvention = CallingConvention.StdCall)]
+        public static extern int GetStartDate(ref byte strTmp, ref int strLen);
+
+        [DllImport(@"Lib\CVR100\Termb.dll", CallingConvention = CallingConvention.StdCall)]
+        public static extern int GetEndDate(ref byte strTmp, ref int strLen);
+
+        [DllImport(@"Lib\CVR100\Termb.dll", CallingConvention = CallingConvention.StdCall)]
+        public static extern int GetPeopleSex(ref byte strTmp, ref int strLen);
+
+        [DllImport(@"Lib\CVR100\Termb.dll", CallingConvention = CallingConvention.StdCall)]
+        public static extern int CVR_GetSAMID(ref byte strTmp);
+
+        [DllImport(@"Lib\CVR100\Termb.dll", CallingConvention = CallingConvention.StdCall)]
+        public static extern int GetBMPData(ref byte btBmp, ref int nLen);
+
+        [DllImport(@"Lib\CVR100\Termb.dll", CallingConvention = CallingConvention.StdCall)]
+        public static extern int GetJpgData(ref byte btBmp, ref int nLen);
+
+        public IDCardDriver_CVR100()
+        {
+            DriverName = "CVR100";
+        }
+
+        /// <summary>
+        /// Probes ports 1001 through 1016 in order and stops at the first one where CVR_InitComm
+        /// returns 1; the port is left open and not recorded.
+        /// </summary>
+        public override bool Test()
+        {
+            bool result = false;
+            for (int i = 1001; i <= 1016; i++)
+            {
+                try
+                {
+                    if (CVR_InitComm(i) == 1)
+                    {
+                        result = true;
+                        break;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    // A missing or mismatched DLL throws here, so each port is tried independently
+                    // rather than aborting the probe.
+                    System.Console.WriteLine(ex.ToString());
+                }
+            }
+
+            return result;
+        }
+
+        private string ByteToString(byte[] value)
+        {
+            // Card text comes back as GB2312 with trailing NUL padding; the padding is stripped
+            // before trimming so a 128-byte buffer with a 4-character name yields just the name.
+            return Encoding.GetEncoding("GB2312").GetString(value).Replace("\0", "").Trim();
+        }
+
+        /// <summary>
+        /// Copies the current card's fields into a new record; any failure, including a bad photo
+        /// stream, returns whatever was filled so far, possibly an empty record.
+        /// </summary>
+        private QueuingSystemSDK.IDCard GetCardInfo()
+        {
+            QueuingSystemSDK.IDCard _Card = new QueuingSystemSDK.IDCard();
+            try
+            {
+                byte[] halfBmpInfo = new byte[40960];
+                int bufSize = 40960;
+
+                // bufSize is in/out: on return it holds the photo byte count, so only that many
+                // bytes are copied into the stream below.
+                GetBMPData(ref halfBmpInfo[0], ref bufSize);
+                MemoryStream msPhotoBmp = new MemoryStream();
+
+                for (int i = 0; i < bufSize; i++)
+                {
+                    msPhotoBmp.WriteByte(halfBmpInfo[i]);
+                }
+
+                // Image.FromStream reads the stream from its current position, which after the
+                // WriteByte loop is its end.
+                System.Drawing.Image imgPhoto = System.Drawing.Image.FromStream(msPhotoBmp);
+                byte[] res1 = new byte[128];
+                // bufSize is reset to 128 before every call because each call overwrites it with
+                // the returned length.
+                bufSize = 128;
+                GetPeopleName(ref res1[0], ref bufSize);
+
+                byte[] res11 = new byte[128];
+                bufSize = 128;
+                GetPeopleChineseName(ref res11[0], ref bufSize);
+
+                byte[] res3 = new byte[128];
+                bufSize = 128;
+                GetPeopleIDCode(ref res3[0], ref bufSize);
+
+                byte[] res4 = new byte[128];
+                bufSize = 128;
+                GetPeopleNation(ref res4[0], ref bufSize);
+
+                byte[] res4Code = new byte[128];
+                bufSize = 128;
+                GetNationCode(ref res4Code[0], ref bufSize);
+
+                byte[] res9 = new byte[128];
+                bufSize = 128;
+                GetStartDate(ref res9[0], ref bufSize);
+
+                byte[] res5 = new byte[128];
+                bufSize = 128;
+                GetPeopleBirthday(ref res5[0], ref bufSize);
+
+                byte[] res6 = new byte[128];
+                bufSize = 128;
+                GetPeopleAddress(ref res6[0], ref bufSize);
+
+                byte[] res10 = new byte[128];
+                bufSize = 128;
+                GetEndDate(ref res10[0], ref bufSize);
+
+                byte[] res2 = new byte[128];
+                bufSize = 128;
+                GetDepartment(ref res2[0], ref bufSize);
+
+                byte[] res8 = new byte[128];
+                bufSize = 128;
+                GetPeopleSex(ref res8[0], ref bufSize);
+
+                byte[] res7 = new byte[128];
+                // CVR_GetSAMID takes no length, so res7 must be large enough for whatever the DLL
+                // writes.
+                CVR_GetSAMID(ref res7[0]);
+
+                bool isCN = true;
+                byte[] _cardType = new byte[32];
+                bufSize = 32;
+                GetCertType(ref _cardType[0], ref bufSize);
+                // Any "I" in the certificate type marks a foreign-resident card; only then is the
+                // Chinese-name field filled in.
+                if (Encoding.ASCII.GetString(_cardType).IndexOf("I") != -1)
+                {
+                    isCN = false;
+                }
+
+
+                // The record is rebuilt here, so nothing assigned before this point survives.
+                _Card = new QueuingSystemSDK.IDCard();
+
+                if (!isCN)
+                {
+                    _Card.CNName =  ByteToString(res11);
+                }
+                _Card.Name = ByteToString(res1);
+                _Card.Gender = ByteToString(res8);
+                _Card.Nation = ByteToString(res4);
+                _Card.NationCode = ByteToString(res4Code);
+                _Card.BirthDay = ByteToString(res5);
+                _Card.Code = ByteToString(res3);
+                _Card.Address = ByteToString(res6);
+                _Card.Agency = ByteToString(res2);
+                _Card.ExpireStart = ByteToString(res9);
+                _Card.ExpireEnd = ByteToString(res10);
+                _Card.SAMID = ByteToString(res7);
+                _Card.Head = new System.Drawing.Bitmap(imgPhoto);
+            }
+            catch (Exception)
+            {
+                
+            }
+            return _Card;
+        }
+
+        /// <summary>
+        /// Always opens port 1001, regardless of which port Test found; if authentication does not
+        /// return 1, the result is null with no exception.
+        /// </summary>
+        public override QueuingSystemSDK.IDCard Read()
+        {
+            IDCard _Card = null;
+            try
+            {
+                int init_comm = CVR_InitComm(1001);
+                if (init_comm != 1)
+                {
+                    throw new Exception("身份证读卡设备未连接。");
+                }
+
+                int authenticateOpen = CVR_Authenticate();
+
+                if (authenticateOpen == 1)
+                {
+                    int res = CVR_Read_FPContent();
+                    if (res != 1)
+                    {
+                        throw new Exception("没有识别到身份证。");
+                    }
+                    _Card = GetCardInfo();
+
+                    if (!string.IsNullOrEmpty(_Card.Name))
+                    {
+                        _Card.Name = _Card.Name.Trim();
+                    }
+
+                    CVR_CloseComm();
+                }
+            }
+            catch (Exception ex)
+            {
+                System.Console.WriteLine(ex.Message);
+                // Every failure is rethrown as IdCardException, which IDCardHelper treats as a cue
+                // to probe drivers again.
+                throw new IdCardException(ex.Message, ex);
+            }
+            finally
+            {
+                // Runs on every path, so on success CVR_CloseComm is called a second time after
+                // the call inside the try.
+                CVR_CloseComm();
+            }
+
+            return _Card;
+        }
+    }
+}

@@ -1,0 +1,109 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+using log4net;
+using QueuingSystemSDK;
+
+namespace TicketClient.Driver
+{
+    public class IDCardHelper
+    {
+        private static ILog logger = LogManager.GetLogger(typeof(IDCardHelper));
+
+        /// <summary>
+        /// 检测可激活的驱动程序：能成功初始化读卡设备并能进行激活操作的驱动程序，
+        /// </summary>
+        private static void TryConnectDriver()
+        {
+            foreach (IDCardDriver driver in IDCardDriver.GetAllDrivers())
+            {
+                if(driver != null && driver.Test())
+                {
+                    _IDCardDirver = driver;
+                    break;
+                }
+            }
+
+            if(_IDCardDirver != null)
+            {
+                logger.Info("Hint ID Card Driver: " + _IDCardDirver.DriverName);
+            }
+        }
+
+        private static IDCardDriver _IDCardDirver = null;
+
+        /// <summary>
+        /// Lets an access violation raised inside a native reader DLL reach the catch blocks
+        /// instead of terminating the process.
+        /// </summary>
+        [HandleProcessCorruptedStateExceptions()]
+        public static IDCard Read()
+        {
+            IDCard _Card = null;
+
+            try
+            {
+                if(_IDCardDirver == null)
+                {
+                    TryConnectDriver();
+                }
+
+                if(_IDCardDirver != null)
+                {
+                    _Card = _IDCardDirver.Read();
+
+                    if (_Card == null || _Card.IsEmpty())
+                    {
+                        System.Console.WriteLine(">>使用驱动：" + _IDCardDirver.DriverName + ",未检测到卡");
+                    }
+                    else
+                    {
+                        System.Console.WriteLine("!!使用驱动：" + _IDCardDirver.DriverName + ",姓名：" + _Card.Name);
+                    }
+                }
+                
+            } catch(IdCardException)
+            {
+                TryConnectDriver();
+            } catch(Exception)
+            {
+                
+            }
+
+            // Null on any failure, so callers must handle a missing card.
+            return _Card;
+        }
+
+        /// <summary>
+        /// Encodes the bitmap as JPEG Base64; returns an empty string for a null bitmap or on any
+        /// error.
+        /// </summary>
+        public static string GetPicture(Bitmap pic)
+        {
+            string result = string.Empty;
+
+            try
+            {
+                if(pic != null)
+                {
+                    MemoryStream leftSteam = new MemoryStream();
+                    pic.Save(leftSteam, System.Drawing.Imaging.ImageFormat.Jpeg);
+
+                    byte[] picByteArr = new byte[leftSteam.Length];
+                    leftSteam.Position = 0;
+                    leftSteam.Read(picByteArr, 0, (int)leftSteam.Length);
+                    leftSteam.Close();
+
+                    result = Convert.ToBase64String(picByteArr);
+                }
+            } catch(Exception)
+            {
+                
+            }
+
+            return result;
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using log4net;
+using System.IO.Ports;
+
+namespace TicketClient.Temperature
+{
+    /// <summary>
+    /// Command byte sequences sent over a serial port to the temperature sensor.
+    /// </summary>
+    public class Commands
+    {
+        /// <summary>
+        /// A fixed binary frame, unlike the text-style commands below, which all end with CR LF
+        /// (0x0D 0x0A).
+        /// </summary>
+        public static byte[] READ_CMD = new byte[] { 0xEE, 0xE1, 0x01, 0x55, 0xFF, 0xFC, 0XFD, 0XFF };
+
+        public static byte[] READ_NEW_CMD = new byte[] { 0x51, 0x75, 0x65, 0x72, 0x79, 0x0D, 0x0A };//Query .. 0D 0A
+
+        public static byte[] CONFIG_NEW_CMD = new byte[] { 0x43, 0x6F, 0x6E, 0x66, 0x69, 0x67, 0x0D, 0x0A };//Config .. 0D 0A
+
+        public static byte[] CONFIG_NEWT_CMD = new byte[] { 0x43, 0x6F, 0x6E, 0x66, 0x69, 0x67, 0x54, 0x0D, 0x0A };//ConfigT .. 0D 0A
+
+        public static byte[] CONFIG_EX_NEW_CMD = new byte[] { 0x43, 0x43, 0x6E, 0x66, 0x69, 0x67, 0x0D, 0x0A };//CCnfig .. 0D 0A
+
+        public static byte[] CONFIG_NEWT2_CMD = new byte[] { 0x43, 0x6F, 0x6E, 0x66, 0x69, 0x67, 0x54, 0x32, 0x0D, 0x0A };//ConfigT2 .. 0D 0A
+
+
+        public static byte[] CALC_TEMP_CMD = new byte[] { 0x43, 0x61, 0x6c, 0x63, 0x54, 0x0D, 0x0A };//CalcT .. 0D 0A
+
+        public static byte[] READ_NEWT_CMD = new byte[] { 0x51, 0x75, 0x65, 0x72, 0x79, 0x54, 0x0D, 0x0A };//QueryT .. 0D 0A
+
+        public static byte[] QCALC_TEMP_CMD = new byte[] { 0x51, 0x75, 0x65, 0x72, 0x79, 0x43, 0x61, 0x6c, 0x63, 0x54, 0x0D, 0x0A };//QueryCalcT .. 0D 0A
+
+        public static byte[] QCALCC_TEMP_CMD = new byte[] { 0x51, 0x75, 0x65, 0x72, 0x79, 0x43, 0x61, 0x6c, 0x63, 0x43, 0x0D, 0x0A };//QueryCalcC .. 0D 0A
+
+        /// <summary>
+        /// The EXINFO variants concatenate two CR LF terminated commands so they go out in one
+        /// write. Each part must keep its own terminator.
+        /// </summary>
+        public static byte[] CALC_TEMP_EXINFO_CMD = new byte[] { 0x43, 0x61, 0x6c, 0x63, 0x54, 0x0D, 0x0A, 0x51, 0x45, 0x78, 0x0D, 0x0A };//CalcT .. 0D 0A  QEx
+
+        public static byte[] READ_NEWT_EXINFO_CMD = new byte[] { 0x51, 0x75, 0x65, 0x72, 0x79, 0x54, 0x0D, 0x0A, 0x51, 0x45, 0x78, 0x0D, 0x0A };//QueryT .. 0D 0A QEx
+
+        /// <summary>
+        /// This is the QCALC_TEMP_CMD bytes followed by the same trailing command used in the other
+        /// EXINFO entries.
+        /// </summary>
+        public static byte[] QCALC_TEMP_EXINFO_CMD = new byte[] { 0x51, 0x75, 0x65, 0x72, 0x79, 0x43, 0x61, 0x6c, 0x63, 0x54, 0x0D, 0x0A, 0x51, 0x45, 0x78, 0x0D, 0x0A };
+    }
+}
