@@ -22,7 +22,7 @@ namespace QueuingSystemSDK
             {
                 // Property names here become the JSON keys, so renaming them changes what the
                 // service receives.
-                dynamic obj = new { Text = text };
+                dynamic obj = new { text = text };
                 HttpHelper.httpPostByJson(
                     getEndpointsForJson(url, "json", "Read"), 
                     JsonUtils.JsonSerializer(obj));
@@ -38,7 +38,7 @@ namespace QueuingSystemSDK
             }
             if (serviceType == "JSON")
             {
-                dynamic obj = new { Clients = clients, LedMessage = ledMessage };
+                dynamic obj = new { clients = clients, name = ledMessage };
                 HttpHelper.httpPostByJson(
                     getEndpointsForJson(url, "json", "Send"),
                 JsonUtils.JsonSerializer(obj));

@@ -1,12 +1,6 @@
 using QueuingSystemSDK;
-using QueuingSystemSDK.Resources;
 using QueuingSystemSDK.Utils;
 
-using Emgu.CV;
-using Emgu.CV.CvEnum;
-using Emgu.CV.Face;
-using Emgu.CV.Structure;
-using QueuingSystemSDK.Models.mySql;
 
 namespace QueuingSystemSDK
 {

@@ -64,7 +64,7 @@ namespace QueuingSystemSDK
             {
                 string errMsg = err.Message;
                 if (err.InnerException != null)
-                    errMsg = errMsg + errMsg + "详细：" + err.InnerException.Message;
+                    errMsg = errMsg + "详细：" + err.InnerException.Message;
                 SysAppEventWriter.WriteEvent("QueuingSystem.ApiService", 0, errMsg, EventLogEntryType.Error);
                 FileLogWriter.Instance.WriteLogFile(SysConstFileName.SysLogFileName(""), errMsg, true);
                 return ApiResponse.GetParamErr(errParam);
@@ -117,8 +117,8 @@ namespace QueuingSystemSDK
                     errText += "当前票号业务队列获取失败；";
                 }
 
-                // Status 6 is reported as 1 (being called); every other status becomes 0.
-                if (self_tkt.STATUS == 6)
+                // Status 3 (calling) is reported as 1 (being called); every other status becomes 0.
+                if (self_tkt.STATUS == (int)ticket_status.calling)
                 {
                     status = 1;
                     if (self_tkt.WIN_ID != null)

@@ -44,6 +44,21 @@ namespace QueuingSystemSDK
     /// iFrameMode and FrameColor are plain ints, so the valid values come from the device, not from
     /// an enum here.
     /// </summary>
+    /// <summary>
+    /// 字体、移动方式与设备参数：结构体只作字段类型，控制卡 DLL 未被调用
+    /// </summary>
+    public struct User_FontSet
+    {
+    }
+
+    public struct User_MoveSet
+    {
+    }
+
+    public struct TDeviceParam
+    {
+    }
+
     public struct User_PartInfo
     {
         public int iX;

@@ -65,7 +65,7 @@ namespace QueuingSystemSDK
             {
                 string errMsg = err.Message;
                 if (err.InnerException != null)
-                    errMsg = errMsg + errMsg + "详细：" + err.InnerException.Message;
+                    errMsg = errMsg + "详细：" + err.InnerException.Message;
                 SysAppEventWriter.WriteEvent("QueuingSystem.ApiService", 0, errMsg, EventLogEntryType.Error);
                 FileLogWriter.Instance.WriteLogFile(SysConstFileName.SysLogFileName(""), errMsg, true);
                 return ApiResponse.GetParamErr(errParam);

@@ -76,7 +76,7 @@ namespace QueuingSystemSDK
             {
                 string errMsg = err.Message;
                 if (err.InnerException != null)
-                    errMsg = errMsg + errMsg + "详细：" + err.InnerException.Message;
+                    errMsg = errMsg + "详细：" + err.InnerException.Message;
                 SysAppEventWriter.WriteEvent("QueuingSystem.ApiService", 0, errMsg, EventLogEntryType.Error);
                 FileLogWriter.Instance.WriteLogFile(SysConstFileName.SysLogFileName(""), errMsg, true);
                 return ApiResponse.GetParamErr(errParam);
@@ -125,6 +125,10 @@ namespace QueuingSystemSDK
                         if (dr["govt_name"] != null && dr["govt_name"].ToString() != "")
                         {
                             item.govt_name = dr["govt_name"].ToString();
+                        }
+                        if (dr["unit_address"] != null && dr["unit_address"].ToString() != "")
+                        {
+                            item.unit_address = dr["unit_address"].ToString();
                         }
                         if (dr["server"] != null && dr["server"].ToString() != "")
                         {

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using log4net;
 using QueuingSystemSDK;
 using QueuingSystemSDK.Utils;
-using QueuingSystemSDK.Resources;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -341,7 +340,7 @@ namespace QueuingSystemSDK.AndroidRankSDK
                                     // outer loop keeps capturing, so the callback may fire once
                                     // per frame while the link is down.
                                     if (callBack == null) break;
-                                    callBack(QueuingSystemSDK.AndroidRankSDK.SocketHelper.WKSTATE.SEND, 3, "链接评价器失败，请检查设备链路", null);
+                                    callBack(global::SocketHelper.WKSTATE.SEND, 3, "链接评价器失败，请检查设备链路", null);
                                     break;
                                 }
                             }
@@ -887,7 +886,6 @@ namespace AndroidRankSDK
 {
     using QueuingSystemSDK;
     using QueuingSystemSDK.Utils;
-    using QueuingSystemSDK.Resources;
     using log4net;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Serialization;

@@ -2,7 +2,7 @@ using System.Net.Http;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
   
-namespace TorroTro.Common.Utils
+namespace QueuingSystemSDK
 {
     /// <summary>
     /// 基于Json.Net Json工具类
