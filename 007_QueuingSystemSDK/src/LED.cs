@@ -77,7 +77,7 @@ namespace QueuingSystemSDK
                 lock (locker)
                 {
                     logger.Debug("portOpen");
-                    long mm_handle = portOpen(1, bps, par, dbit, sbit);
+                    long mm_handle = portOpen(com, bps, par, dbit, sbit);
                     logger.DebugFormat("mm_handle：{0}", mm_handle);
                     logger.DebugFormat("com：{0},bps:{1},address:{2},text:{3}", com, bps, address, text);
                     SendDataZHLine(com, bps, address, text, 19);
@@ -171,7 +171,7 @@ namespace QueuingSystemSDK
                 lock (locker)
                 {
                     logger.Debug("portOpen");
-                    long mm_handle = portOpen(1, bps, par, dbit, sbit);
+                    long mm_handle = portOpen(com, bps, par, dbit, sbit);
                     logger.DebugFormat("mm_handle：{0}", mm_handle);
                     logger.DebugFormat("com：{0},bps:{1},address:{2},text:{3}", com, bps, address, text);
                     SendDataZHLine(com, bps, address, text, 19);

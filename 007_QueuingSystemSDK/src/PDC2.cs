@@ -61,8 +61,6 @@ namespace QueuingSystemSDK
                         // Send text
                         pd_SendSingleColorText(card, text.ToCharArray(),(int)color);
                     } 
-                    // This close runs whether or not the open succeeded.
-                    pd_Close();
                 } 
                 return;
             }

@@ -34,12 +34,12 @@ namespace QueuingSystemSDK
                     {
                         return typeof(T).GetMethod(methodName).Invoke(proxy, args);
                     }
-                    catch (TimeoutException)
+                    catch (System.Reflection.TargetInvocationException ex) when (ex.InnerException is TimeoutException)
                     {
                         (proxy as ICommunicationObject).Abort();
                         throw;
                     }
-                    catch (CommunicationException)
+                    catch (System.Reflection.TargetInvocationException ex) when (ex.InnerException is CommunicationException)
                     {
                         (proxy as ICommunicationObject).Abort();
                         throw;
@@ -106,12 +106,12 @@ namespace QueuingSystemSDK
                     {
                         return typeof(T).GetMethod(pMethodName).Invoke(proxy, pParams);
                     }
-                    catch (TimeoutException)
+                    catch (System.Reflection.TargetInvocationException ex) when (ex.InnerException is TimeoutException)
                     {
                         (proxy as ICommunicationObject).Abort();
                         throw;
                     }
-                    catch (CommunicationException)
+                    catch (System.Reflection.TargetInvocationException ex) when (ex.InnerException is CommunicationException)
                     {
                         (proxy as ICommunicationObject).Abort();
                         throw;

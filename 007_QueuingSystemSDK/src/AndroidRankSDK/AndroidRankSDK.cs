@@ -169,7 +169,7 @@ namespace QueuingSystemSDK.AndroidRankSDK
                 {
                     retry++;
                     rep = AsyncSendKeepAlive(content);
-                    if (rep == null && rep.ErrCode != 0 && rep.MsgId != msg.msgId)
+                    if (rep == null || rep.ErrCode != 0 || rep.MsgId != msg.msgId)
                     {
                         logger.Warn("评价器应答错误");
                         continue;
@@ -402,6 +402,7 @@ namespace QueuingSystemSDK.AndroidRankSDK
             msg.cmdId = SocketMsg.heartBeats;
             msg.fromeWhere = 1;
             msg.stopsecond = SocketService.Seconds;
+            AsyncSendOneway(msg.Wrapper(), 0, 0);
         }
         //评价器升级
         public void updateversion(string updateUrl, string unitCode, Action<String> callBack = null)
@@ -469,9 +470,7 @@ namespace QueuingSystemSDK.AndroidRankSDK
         {
             try
             {
-                // Head is static and filled once, so every SocketService and every employee gets
-                // the first avatar loaded until Head is cleared.
-                if (string.IsNullOrEmpty(Head))
+                // Loaded for each employee; a remote image is cached on disk by LoadRemoteResources.
                 {
                     if (e != null && !string.IsNullOrEmpty(e.IMAGE_BASE64))
                     {
