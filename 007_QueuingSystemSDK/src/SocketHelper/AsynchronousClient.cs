@@ -43,6 +43,7 @@ namespace SocketHelper
                 if (!IsConnected(client))
                 {
                     client = new Socket(remoteEP.Address.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
+                    connectDone.Reset();
                     client.BeginConnect(remoteEP, new AsyncCallback(ConnectCallback), client);
                     // Nagle is disabled so short command packets go out at once.
                     client.NoDelay = true;
@@ -108,6 +109,7 @@ namespace SocketHelper
             if (!IsConnected(client))
             {
                 client = new Socket(remoteEP.Address.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
+                connectDone.Reset();
                 client.BeginConnect(remoteEP, new AsyncCallback(ConnectCallback), client);
                 // Waits without a timeout, unlike AsyncSend.
                 connectDone.WaitOne();
@@ -184,9 +186,13 @@ namespace SocketHelper
                 // without a new reply.
                 if (bytesRead > 0)
                 {
-                    // Scans backwards for the last zero byte; index 0 is never checked, so a chunk
-                    // whose only terminator is its first byte yields no reply.
-                    for (int i = bytesRead - 1; i > 0; i--)
+                    // Scans backwards for the last zero byte; a chunk without one is kept for the
+                    // next read, so a reply split over several reads is joined.
+                    if (Array.IndexOf(state.buffer, (byte)0, 0, bytesRead) < 0)
+                    {
+                        state.sb.Append(Encoding.ASCII.GetString(state.buffer, 0, bytesRead));
+                    }
+                    for (int i = bytesRead - 1; i >= 0; i--)
                     {
                         if (state.buffer[i] == 0)
                         {
