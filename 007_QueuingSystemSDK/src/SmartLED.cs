@@ -261,6 +261,7 @@ namespace QueuingSystemSDK
         {
             // isZH sends go through the Messages list and use ZongHeStyle. Other sends show only
             // this text with WindowStyle.
+            bool cached = false;
             try
             {
                 logger.DebugFormat("SMARTLED:port:{0},card:{1},text:{2},isZH:{3},ramFlash{4}", port, card, text, isZH, ramFlash);
@@ -272,6 +273,7 @@ namespace QueuingSystemSDK
                     logger.Debug("添加至缓存");
                     //  添加至缓存
                     AddMessage(text);
+                    cached = true;
                 }
                 else
                 {
@@ -340,8 +342,8 @@ namespace QueuingSystemSDK
             finally
             {
                 // Runs after an exception too, so a failed scrolling send does not leave the busy
-                // flag set.
-                if (isZH)
+                // flag set; a call that only cached its text leaves the running send's flag alone.
+                if (isZH && !cached)
                 {
                     //   解除忙
                     isprocessing = false;
