@@ -29,8 +29,9 @@ namespace TorroTro .Model {
 			BsDefaultClient client = new BsDefaultClient(apiurl) ;
 			try {
 				SmzRxsfzBdResponse response = client.execute<SmzRxsfzBdResponse>(request);
-				// A null response or null result surfaces as a NullReferenceException here, not as
-				// a BizException.
+				if(response == null || response.result == null) {
+					throw new BizException("[9.1.1人像身份证比对]接口访问失败");
+				}
 				if(response.result.code != "00") {
 					throw new BizException(response.result.mess) {
 						Source = response.result.code
@@ -342,7 +343,7 @@ namespace TorroTro .Model {
 			try {
 				// Rethrowing with "throw ex" here and in the other methods resets the stack trace
 				// to this method.
-				return client.ExecuteDirect<T>(request);
+				return client.nsfw<T>(request);
 			} catch(BizException ex) {
 				throw ex;
 			} catch(Exception ex) {

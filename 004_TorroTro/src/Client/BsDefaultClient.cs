@@ -90,9 +90,9 @@ namespace TorroTro.Client
 
                     logger.DebugFormat("BS Response:{0}", string.IsNullOrEmpty(strResponse) ? "" : strResponse.Substring(0, strResponse.Length > 1024 ? 1024 : strResponse.Length));
                   
-                    // Newlines are stripped before parsing. A reply that does not start with "{"
-                    // leaves result null.
-                    T objResponse = JsonUtils.JsonDeserialize<T>(strResponse.Replace("\n",""));
+                    // Newlines are stripped before parsing. An empty reply, or one that does not
+                    // start with "{", leaves result null.
+                    T objResponse = JsonUtils.JsonDeserialize<T>(strResponse?.Replace("\n",""));
           
                     if (objResponse!=null)
                     {

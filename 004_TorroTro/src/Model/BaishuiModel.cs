@@ -39,7 +39,7 @@ namespace TorroTro.Model
                 // the domain envelope, so every one of those counts as an access failure.
                 if (response == null || response.result == null)
                 {
-                    throw new Common.Exceptions.BizException("9.1.1人像身份证比对]接口访问失败");
+                    throw new Common.Exceptions.BizException("[9.1.1人像身份证比对]接口访问失败");
                 }
                 // Only "00" counts as success. The server code travels in Source so callers can
                 // branch on it without parsing the message.
@@ -74,7 +74,7 @@ namespace TorroTro.Model
                 SmzGetsfzbdxxResponse response = client.execute<SmzGetsfzbdxxResponse>(request);
                 if (response == null || response.result == null)
                 {
-                    throw new Common.Exceptions.BizException("9.1.4根据身份证号码获取绑定及能级信息]接口访问失败");
+                    throw new Common.Exceptions.BizException("[9.1.4根据身份证号码获取绑定及能级信息]接口访问失败");
                 }
                 if (response.result.code != "00")
                 {
