@@ -501,6 +501,14 @@ namespace QueuingSystemSDK
                 {
                     this.EMP_NAME = ds.Tables[0].Rows[0]["EMP_NAME"].ToString();
                 }
+                if (ds.Tables[0].Rows[0]["START_TIME"] != DBNull.Value)
+                {
+                    this.START_TIME = Convert.ToDateTime(ds.Tables[0].Rows[0]["START_TIME"]);
+                }
+                if (ds.Tables[0].Rows[0]["END_TIME"] != DBNull.Value)
+                {
+                    this.END_TIME = Convert.ToDateTime(ds.Tables[0].Rows[0]["END_TIME"]);
+                }
                 if (ds.Tables[0].Rows[0]["RANK"] != null && ds.Tables[0].Rows[0]["RANK"].ToString() != "")
                 {
                     this.RANK = int.Parse(ds.Tables[0].Rows[0]["RANK"].ToString());

@@ -294,7 +294,10 @@ namespace QueuingSystemSDK
                 model.NAME = Convert.ToString(dr["NAME"]);
                 model.LED_ADDRESS = Convert.ToString(dr["LED_ADDRESS"]);
                 model.LED_TEXT = Convert.ToString(dr["LED_TEXT"]);
-                model.ENABLED = Convert.ToInt32(dr["ENABLED"]);
+                if (dr["ENABLED"] != DBNull.Value)
+                {
+                    model.ENABLED = Convert.ToInt32(dr["ENABLED"]);
+                }
                 model.SID = Convert.ToString(dr["SID"]);
                 try
                 {
@@ -334,7 +337,10 @@ namespace QueuingSystemSDK
                 model.UID = Convert.ToInt32(dr["UID"]);
                 model.NAME = Convert.ToString(dr["NAME"]);
                 model.PREFIX = Convert.ToString(dr["PREFIX"]);
-                model.ENABLED = Convert.ToInt32(dr["ENABLED"]);
+                if (dr["ENABLED"] != DBNull.Value)
+                {
+                    model.ENABLED = Convert.ToInt32(dr["ENABLED"]);
+                }
                 list.Add(model);
             }
             return list;

@@ -218,7 +218,10 @@ namespace QueuingSystemSDK
                 window_business model = new window_business();
                 model.BIZ_UID = Convert.ToInt32(dr["BIZ_UID"]);
                 model.WIN_UID = Convert.ToInt32(dr["WIN_UID"]);
-                model.PRIORITY = Convert.ToInt32(dr["PRIORITY"]);
+                if (dr["PRIORITY"] != DBNull.Value)
+                {
+                    model.PRIORITY = Convert.ToInt32(dr["PRIORITY"]);
+                }
                 list.Add(model);
             }
             return list;
