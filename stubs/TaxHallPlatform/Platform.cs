@@ -80,6 +80,7 @@ namespace TaxHallPlatform
             }
             Console.WriteLine("{0} {1} -> {2}", form["domain.ywId"] ?? form["ywId"], context.Request.Url.AbsolutePath, reply.Length > 300 ? reply.Substring(0, 300) : reply);
             byte[] bytes = Encoding.UTF8.GetBytes(reply);
+            context.Response.KeepAlive = false;
             context.Response.ContentType = type;
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
