@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
-using System.Threading;
 using System.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -33,13 +32,18 @@ namespace TaxHallPlatform
         public void Start()
         {
             listener.Start();
-            new Thread(() =>
+            listener.BeginGetContext(Accept, null);
+        }
+
+        private void Accept(IAsyncResult result)
+        {
+            try
             {
-                while (listener.IsListening)
-                {
-                    try { Serve(listener.GetContext()); } catch (Exception) { }
-                }
-            }) { IsBackground = true }.Start();
+                HttpListenerContext context = listener.EndGetContext(result);
+                listener.BeginGetContext(Accept, null);
+                Serve(context);
+            }
+            catch (Exception) { }
         }
 
         public void Dispose()
