@@ -63,7 +63,7 @@ namespace QueuingSystemSDK
             return Query(strSql.ToString());
         }
 
-        private static List<business> Query(string strSql, params SqlParameter[] parameters)
+        internal static List<business> Query(string strSql, params SqlParameter[] parameters)
         {
             DataSet ds = DbHelperSQL.Query(strSql, parameters);
             List<business> list = new List<business>();

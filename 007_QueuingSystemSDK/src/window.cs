@@ -329,21 +329,7 @@ namespace QueuingSystemSDK
             strSql.Append(" left join[window_business]  WB ON WB.BIZ_UID = B.UID");
             strSql.Append(" where WB.WIN_UID = " + win_uid.ToString());
             strSql.Append(" ORDER BY WB.PRIORITY ASC");
-            DataSet ds = DbHelperSQL.Query(strSql.ToString());
-            List<business> list = new List<business>();
-            foreach (DataRow dr in ds.Tables[0].Rows)
-            {
-                business model = new business();
-                model.UID = Convert.ToInt32(dr["UID"]);
-                model.NAME = Convert.ToString(dr["NAME"]);
-                model.PREFIX = Convert.ToString(dr["PREFIX"]);
-                if (dr["ENABLED"] != DBNull.Value)
-                {
-                    model.ENABLED = Convert.ToInt32(dr["ENABLED"]);
-                }
-                list.Add(model);
-            }
-            return list;
+            return business.Query(strSql.ToString());
         }
 
         /// <summary>
