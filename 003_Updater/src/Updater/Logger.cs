@@ -115,7 +115,7 @@ namespace Updater
             string result = string.Empty;
             try
             {
-                result = File.ReadAllText(string.Format(@"{0}\{1}-{2}.log", LogPath, date, logLevel));
+                result = File.ReadAllText(Path.Combine(LogPath, string.Format("{0}-{1}.log", date, logLevel)));
             }
             catch (FileNotFoundException)
             {
@@ -133,7 +133,7 @@ namespace Updater
             {
                 CleanUp();
                 //每天生成单独的文件时，用这个
-                string path = string.Format(@"{0}\{1}-{2}.log", LogPath, DateTime.Now.ToString("yyyyMMdd"), logLevel);
+                string path = Path.Combine(LogPath, string.Format("{0}-{1}.log", DateTime.Now.ToString("yyyyMMdd"), logLevel));
 
                 var time= DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss:fff");
                 int threadId = Thread.CurrentThread.ManagedThreadId;
@@ -160,7 +160,7 @@ namespace Updater
                         }
                         catch (Exception)
                         {
-                            while (!lockDic.ContainsKey(pos))
+                            while (lockDic.ContainsKey(pos))
                             {
                                 pos += lockDic[pos];
                             }

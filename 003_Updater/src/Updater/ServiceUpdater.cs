@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.ServiceProcess;
 
@@ -104,10 +105,10 @@ namespace Updater
 
             Logger.Info("清空缓存文件夹");
             //清空目录
-            var directories = Directory.EnumerateDirectories(updateFileDir.Substring(0,updateFileDir.LastIndexOf(Path.DirectorySeparatorChar)));
+            var directories = Directory.EnumerateDirectories(Path.GetDirectoryName(Path.GetFullPath(updateFileDir)));
             foreach (var directory in directories)
             {
-                if (!directory.ToLower().Equals(updateFileDir.ToLower()))
+                if (!directory.ToLower().Equals(Path.GetFullPath(updateFileDir).ToLower()))
                 {
                     Directory.Delete(directory, true);
                 }
@@ -129,6 +130,18 @@ namespace Updater
 
         private static void UnZipFile(String zipFilePath, String targetDir)
         {
+            using (ZipArchive archive = ZipFile.OpenRead(zipFilePath))
+            {
+                foreach (ZipArchiveEntry entry in archive.Entries)
+                {
+                    var path = Path.Combine(targetDir, entry.FullName);
+                    Directory.CreateDirectory(Path.GetDirectoryName(path));
+                    if (entry.Name != "")
+                    {
+                        entry.ExtractToFile(path, true);
+                    }
+                }
+            }
         }
         public void UpdateProcess(long current, long total)
         {

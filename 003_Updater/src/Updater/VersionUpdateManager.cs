@@ -129,16 +129,6 @@ namespace Updater
             Logger.Info("保存文件路径：{0}", savepath);
             try
             {
-                //杀原进程
-                Process[] pp = Process.GetProcessesByName(_update_info.AppName);
-                if (pp.Length > 0)
-                {
-                    foreach (Process p in pp)
-                    {
-                        p.Kill();
-                        Logger.Info("关闭进程:{0}-{1}", p.Id, p.ProcessName);
-                    }
-                }
                 WebClient client = new WebClient();
                 client.DownloadProgressChanged += (sender, e)=>
                 {
@@ -156,6 +146,16 @@ namespace Updater
                         return;
                     }
                     Logger.Info("更新包下载完成");
+                    //杀原进程
+                    Process[] pp = Process.GetProcessesByName(_update_info.AppName);
+                    if (pp.Length > 0)
+                    {
+                        foreach (Process p in pp)
+                        {
+                            p.Kill();
+                            Logger.Info("关闭进程:{0}-{1}", p.Id, p.ProcessName);
+                        }
+                    }
                     Logger.Info("开始准备安装新程序...");
                     WindowControl.ShowStatus("正在安装程序...");
                     using (Process p = new Process())
