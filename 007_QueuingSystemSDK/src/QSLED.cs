@@ -297,12 +297,11 @@ namespace QueuingSystemSDK
                 logger.DebugFormat("com:{0},address:{1},text：{2}", com, address, text);
 
                 // Encoding.Default is the system ANSI code page on .NET Framework, so the bytes
-                // sent depend on the machine's regional settings. A null text throws
-                // ArgumentNullException here, which is logged and rethrown.
-                byte[] data = Encoding.Default.GetBytes(text);
+                // sent depend on the machine's regional settings. The DLL reads a 0-terminated string.
+                byte[] data = Encoding.Default.GetBytes(text + "\0");
 
                 // For example, com = 4 gives the bytes of "com4".
-                byte[] comName = Encoding.Default.GetBytes("com" + com.ToString());
+                byte[] comName = Encoding.Default.GetBytes("com" + com.ToString() + "\0");
                 // Area 2 is passed here, where QSLED_ZH passes area 0. Colour 0 and movement 0
                 // mean red and fixed by the declaration notes. The baud rate is fixed at 9600, and
                 // `address` is the screen id, where 0 broadcasts to every screen on the port.

@@ -303,11 +303,11 @@ namespace QueuingSystemSDK
                 // replaced during conversion. The sign hardware must use the same code page to
                 // show the text correctly. The vendor notes also say text containing tabs or
                 // newlines may be rejected as unsupported characters, so callers should pass a
-                // single plain line.
-                byte[] content = Encoding.Default.GetBytes(text);
+                // single plain line. The DLL reads a 0-terminated string.
+                byte[] content = Encoding.Default.GetBytes(text + "\0");
                 // The port name is built as lower-case "com" followed by the number and encoded
                 // the same way as the text. For example, com 12 gives the bytes of "com12".
-                byte[] comName = Encoding.Default.GetBytes("com" + com);//指定串口
+                byte[] comName = Encoding.Default.GetBytes("com" + com + "\0");//指定串口
                 // Area 1, colour 0 and move effect 0 are fixed here, and the baud rate is fixed at
                 // 9600. A sign configured for a different speed or area will not receive the text
                 // through this method. The integer result is discarded, so driver-side failures

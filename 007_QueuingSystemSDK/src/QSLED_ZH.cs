@@ -293,14 +293,13 @@ namespace QueuingSystemSDK
 
                 // Encoding.Default is the system ANSI code page on .NET Framework. The bytes the
                 // board receives therefore depend on the machine's regional settings. Characters
-                // outside that code page are replaced during encoding. A null text throws
-                // ArgumentNullException here, which is logged and rethrown. An empty text sends an
-                // empty array.
-                byte[] data = Encoding.Default.GetBytes(text);
+                // outside that code page are replaced during encoding. The DLL reads a 0-terminated
+                // string.
+                byte[] data = Encoding.Default.GetBytes(text + "\0");
 
                 // The port name is built from the number, for example com = 3 gives the bytes of
                 // "com3".
-                byte[] comName = Encoding.Default.GetBytes("com" + com.ToString());
+                byte[] comName = Encoding.Default.GetBytes("com" + com.ToString() + "\0");
                 // Area 0, colour 0 and movement 0 are passed, which by the declaration notes mean
                 // red and fixed. The baud rate is fixed at 9600. `address` is passed as the screen
                 // id, and per the declaration notes 0 broadcasts to every screen on the port. The

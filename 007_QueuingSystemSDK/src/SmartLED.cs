@@ -325,8 +325,8 @@ namespace QueuingSystemSDK
                         logger.DebugFormat("发送文字到硬件设备：card：{0}，ramFlash：{1}，style:{2},text:{3}", card, ramFlash, JsonUtils.JsonSerializer(showstyle), string.Join("", listChars));
                         // Screen number is fixed at 1, and ramFlash is passed as the display
                         // position. Encoding.Default is the machine's ANSI code page, so the bytes
-                        // depend on the system locale.
-                        int dual = SendStrToLed(card, 1, ramFlash, dest, Encoding.Default.GetBytes(string.Join("", listChars)));
+                        // depend on the system locale. The DLL reads a 0-terminated string.
+                        int dual = SendStrToLed(card, 1, ramFlash, dest, Encoding.Default.GetBytes(string.Join("", listChars) + "\0"));
                         SendEnAbleToLed(card, 1);
                         logger.DebugFormat("发送结果：{0}", dual);
                         Console.WriteLine(dual);
