@@ -46,6 +46,19 @@ namespace QueuingSystemSDK
         }
 
         /// <summary>
+        /// 保存是否启用（取号端的业务配置）
+        /// </summary>
+        public void UpdateEnabled()
+        {
+            SqlParameter[] parameters = {
+                    new SqlParameter("@ENABLED", SqlDbType.Int,4),
+                    new SqlParameter("@UID", SqlDbType.Int,4)};
+            parameters[0].Value = ENABLED;
+            parameters[1].Value = UID;
+            DbHelperSQL.ExecuteSql("update [business] set ENABLED=@ENABLED where UID=@UID", parameters);
+        }
+
+        /// <summary>
         /// 获得数据列表
         /// </summary>
         public static List<business> GetList(string strWhere, bool onlyEnabled)

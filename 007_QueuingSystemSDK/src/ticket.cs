@@ -67,11 +67,19 @@ namespace QueuingSystemSDK
         /// </summary>
         public int CountByStatus(int bizUid)
         {
+            return CountByStatus(ticket_status.waiting, new business() { UID = bizUid });
+        }
+
+        /// <summary>
+        /// 当天该业务处于 status 的票数
+        /// </summary>
+        public int CountByStatus(ticket_status status, business biz)
+        {
             SqlParameter[] parameters = {
                     new SqlParameter("@BIZ_UID", SqlDbType.Int,4),
                     new SqlParameter("@STATUS", SqlDbType.Int,4)};
-            parameters[0].Value = bizUid;
-            parameters[1].Value = (int)ticket_status.waiting;
+            parameters[0].Value = biz.UID;
+            parameters[1].Value = (int)status;
             object obj = DbHelperSQL.GetSingle("select count(1) from [ticket] where BIZ_UID=@BIZ_UID and STATUS=@STATUS and" + TodayWhere, parameters);
             return obj == null ? 0 : Convert.ToInt32(obj);
         }
@@ -95,6 +103,36 @@ namespace QueuingSystemSDK
         public string VERIFY_NAME
         {
             get { return GetVerifyField("NAME"); }
+        }
+
+        /// <summary>
+        /// 按属性名取值（打印模板的 {属性名} 占位）
+        /// </summary>
+        public object GetValue(string prop)
+        {
+            return GetType().GetProperty(prop).GetValue(this, null);
+        }
+
+        /// <summary>
+        /// 网上（预约）票为 book，其余为 normal
+        /// </summary>
+        public ticket_type GetTicketCate()
+        {
+            return IS_LINK == 1 ? ticket_type.book : ticket_type.normal;
+        }
+
+        /// <summary>
+        /// 改变票据状态（换领：未换领 → 正在等候）
+        /// </summary>
+        public void UpdateStatus(ticket_status status)
+        {
+            SqlParameter[] parameters = {
+                    new SqlParameter("@STATUS", SqlDbType.Int,4),
+                    new SqlParameter("@UID", SqlDbType.Int,4)};
+            parameters[0].Value = (int)status;
+            parameters[1].Value = UID;
+            DbHelperSQL.ExecuteSql("update [ticket] set STATUS=@STATUS where UID=@UID", parameters);
+            STATUS = (int)status;
         }
 
         /// <summary>
