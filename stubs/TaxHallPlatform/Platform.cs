@@ -153,7 +153,7 @@ namespace TaxHallPlatform
                         return Error("noPicture", "缺少身份证照片或人像照片");
                     string bdxh = "BD" + DateTime.Now.ToString("yyyyMMdd") + Interlocked.Increment(ref serial).ToString("D6");
                     lock (comparisons) { comparisons[bdxh] = req; }
-                    return Ok("比对通过", new JProperty("xsbl", data["similarity"]), new JProperty("bdjg", "Y"), new JProperty("rxsfzBdxh", bdxh),
+                    return Ok("比对通过", new JProperty("xsbl", data["similarity"]), new JProperty("bdjg", "1"), new JProperty("rxsfzBdxh", bdxh),
                         new JProperty("nj", person?["nj"]), new JProperty("isVip", person?.Value<string>("isVip") ?? "N"));
                 case "smz.jhxtHzqhhm":
                 case "smz.saveSmzcjxx":

@@ -53,7 +53,7 @@ namespace QueuingSystem.Tests
         public void FaceComparisonPassesWithBothPictures()
         {
             var res = new BaishuiModel(url).SmzRxsfzBd(Comparison("/9j/face"));
-            Assert.Equal("Y", res.result.bdjg);
+            Assert.Equal("1", res.result.bdjg);
             Assert.StartsWith("BD", res.result.rxsfzBdxh);
             Assert.Equal("Y", res.result.isVip);
             Assert.Equal("未年检", res.result.nj);

@@ -79,9 +79,9 @@ namespace TicketClient.Temperature
         /// </summary>
         public static int LoadPorts()
         {
-            List<DevicesEntry> entries = new List<DevicesEntry>();
-            entries.AddRange(DevicesHelper.GetDevice("USB-SERIAL CH340"));
-            if (entries == null || entries.Count <= 0)
+            AvaliableDevices.Clear();
+            IEnumerable<DevicesEntry> entries = DevicesHelper.GetDevice("USB-SERIAL CH340");
+            if (entries == null || entries.Count() <= 0)
             {
                 logger.Info("未匹配到温感设备");
                 return 0;
@@ -95,7 +95,7 @@ namespace TicketClient.Temperature
                     AvaliableDevices.Add(entry);
                 }
             }
-            return entries.Count;
+            return entries.Count();
         }
         #endregion
 

@@ -59,8 +59,7 @@ namespace TicketClient.WPF
                 {
                     if (string.IsNullOrEmpty(card.Name))
                     {
-                        // This returns without restarting the timer, so polling resumes only when
-                        // Start is called again.
+                        IDCardWatcer.Start();
                         return;
                     }
                     WinAPI.LastCardReadTime = DateTime.Now;

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using Emgu.CV;
-using Emgu.CV.Structure;
-using Emgu.CV.UI;
 using log4net;
 using System.ComponentModel;
 using System.Windows.Threading;
-using Emgu.CV.CvEnum;
 using QueuingSystemSDK;
 using System.Drawing.Imaging;
 using TicketClient.Temperature;
@@ -15,9 +12,8 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using System.Media;
-using QueuingSystemSDK.ICCard;
-using QueuingSystemSDK.ZhaZheng;
 using QueuingSystemSDK.Utils;
+using Updater;
 
 namespace TicketClient.WPF
 {
@@ -94,7 +90,7 @@ namespace TicketClient.WPF
             catch (Exception ex)
             {
                 logger.Error(ex);
-                MessageBox.Show("客户端更新错误:"+ ex.Message, "ERROR", true);
+                MessageBox.Show("ERROR", "客户端更新错误:"+ ex.Message, true);
                 // Unlike the earlier failures, this one exits the process at once instead of
                 // asking WPF to shut down.
                 Environment.Exit(0);
@@ -695,7 +691,6 @@ namespace TicketClient.WPF
             Frame.Content = wait;
             ViewModel.UpdateIsLandscape();
 
-            this.SizeChanged += Window_SizeChanged;
             // The tray icon is built after load, so its full-screen restore applies to a window
             // that has already been shown.
             InitNotifyIcon();

@@ -1,8 +1,6 @@
-using BaiShuiLib.Log;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using TicketClient.Util;
 namespace TicketClient.WPF
 {
     /// <summary>
@@ -37,6 +35,10 @@ namespace TicketClient.WPF
 
         private void Image_MouseUp(object sender, MouseButtonEventArgs e)
         {
+            if (model != null)
+            {
+                model.ExitCommand.Execute(null);
+            }
         }
     }
 }

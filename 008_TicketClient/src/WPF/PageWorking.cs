@@ -13,10 +13,8 @@ using TorroTro.Model;
 using TorroTro.Request;
 using TorroTro.Response;
 using Emgu.CV;
-using Emgu.CV.Structure;
 using log4net;
 using QueuingSystemSDK;
-using Emgu.CV.CvEnum;
 using System.Drawing;
 
 namespace TicketClient.WPF
@@ -154,7 +152,7 @@ namespace TicketClient.WPF
             IDCard NTKT_TEXT = ValidationManager.IDCard;
             string sp = SystemControl.TryFindSpecialText(STKT_TEXT, NTKT_TEXT);
             //票号
-            if (t.GetTicketCate() == ticket_type.ETicketType)
+            if (t.GetTicketCate() == ticket_type.book)
             {
                 // Electronic tickets get the "(网)" marker between the number and any special text,
                 // such as a phone suffix.
@@ -194,7 +192,7 @@ namespace TicketClient.WPF
             //尾部语录
             AddToLines(lines, SystemControl.Get("PRINT_TICKET_FOOT", null), 15);
             //等候人数
-            lines.Add(new PrintLine("本业务有" + t.CountByStatus(ticket_status.eWaiting, _biz) + "人正在等候", 15));
+            lines.Add(new PrintLine("本业务有" + t.CountByStatus(ticket_status.waiting, _biz) + "人正在等候", 15));
             //取票时间
             try
             {
@@ -260,7 +258,7 @@ namespace TicketClient.WPF
                 {
                     height = 0;
                 }
-                if (line.type == PrintLineType.TEXT)
+                if (line.type == PrintLineType.Text)
                 {
                     //计算文本高度
                     System.Drawing.Font font = new System.Drawing.Font("Arial", line.fontsize);
@@ -383,6 +381,11 @@ namespace TicketClient.WPF
                 ResetAvilableTime(SystemControl.GetFromDB("TICKET_ENABLED_TIME", null));
             }
             catch (Exception) { return false; }
+            // Nothing configured yet: no time limit.
+            if (AvalibleTime == null)
+            {
+                return true;
+            }
             if (AvalibleTime.Count > 0)
             {
                 // This rebuilds the windows from the same string so they carry today's date when
@@ -583,10 +586,7 @@ namespace TicketClient.WPF
         {
             ErrorCount = 0;
             IsValidating = false;
-            if (LastValidationMessage != null)
-            {
-                LastValidationMessage.ErrorMessage = string.Empty;
-            }
+            LastValidationMessage = null;
         }
 
         /// <summary>
@@ -632,8 +632,8 @@ namespace TicketClient.WPF
             IsValidating = true;
             try
             {
-                // Once a pass is recorded, later calls do nothing until LastValidationMessage is
-                // replaced. Reset clears only the text, not the code.
+                // Once a pass is recorded, later calls do nothing until Reset clears it for the
+                // next customer.
                 if (LastValidationMessage != null && LastValidationMessage.ErrorCode == 0)
                 {
                     return;//本次验证已通过
@@ -701,7 +701,7 @@ namespace TicketClient.WPF
                             Console.WriteLine("res.result.code:" + res.result.code);
                             Console.WriteLine("res.result.bdjg:" + res.result.bdjg);
                             Console.WriteLine("res.result.mess:" + res.result.mess);
-                            if (res.result.bdjg == "Y")
+                            if (res.result.bdjg == "1")
                             {
                                 logger.DebugFormat("[validate]:DefaultPhone={0} res.result.nj={1}" ,DefaultPhone, res.result.nj);
                                 //将验证信息放到LastValidation中

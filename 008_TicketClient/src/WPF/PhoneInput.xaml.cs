@@ -15,13 +15,9 @@ namespace TicketClient.WPF
 
         public string Phone { get; set; }
 
-        /// <summary>
-        /// Clicking OK sets Phone to an empty string and closes. The typed text is not copied into
-        /// Phone.
-        /// </summary>
         private void ButtonOK_Click(object sender, RoutedEventArgs e)
         {
-            Phone = "";
+            Phone = TxtPhone.Text;
             Close();
         }
 

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace TicketClient.WPF
+{
+    public partial class PageIDCard : Page
+    {
+        public PageIDCard()
+        {
+            InitializeComponent();
+        }
+    }
+}
