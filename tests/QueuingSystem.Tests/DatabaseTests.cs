@@ -185,6 +185,28 @@ namespace QueuingSystem.Tests
         }
 
         [Fact]
+        public void TheVerifiedPhoneIsReadThroughTheTicketItWasIssuedFor()
+        {
+            ticket t = TicketControl.CreateNewTicket(DatabaseFixture.AddBusiness("V", "实名业务"), false, false);
+            ticket_verify verify = new ticket_verify { CODE = "330102198502022345", NAME = "李四", COMPARECODE = "BD1", PHONE = "13800000002", DATE = DateTime.Now };
+            verify.UID = verify.Add();
+            Assert.Equal("", t.getVerifyPhone());
+
+            verify.SetTicket(t.UID);
+            Assert.Equal("13800000002", t.getVerifyPhone());
+        }
+
+        [Fact]
+        public void ThingsTransUpdateReplacesTheWholeTable()
+        {
+            things.TransUpdate(new List<things> { new things { id = 0, sssx_mc = "旧" }, new things { id = 1, sssx_mc = "旧" } });
+            things.TransUpdate(new List<things> { new things { id = 0, sssx_dm = "A1", sssx_mc = "发票代开" } });
+
+            DataTable rows = DatabaseFixture.Rows("", "select * from [things]");
+            Assert.Equal("发票代开", Assert.Single(rows.Rows.Cast<DataRow>())["sssx_mc"]);
+        }
+
+        [Fact]
         public void CreateNewTicketNumbersPerBusinessAndRestartsEachDay()
         {
             business a = DatabaseFixture.AddBusiness("A", "综合业务");

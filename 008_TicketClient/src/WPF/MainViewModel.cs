@@ -2,8 +2,6 @@ using log4net;
 using QueuingSystemSDK;
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.Data.SqlClient;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -380,15 +378,7 @@ namespace TicketClient.WPF
         /// </summary>
         private void Exchange(string code)
         {
-            SqlParameter[] parameters = {
-                    new SqlParameter("@VERIFY_CODE", SqlDbType.NVarChar,10)};
-            parameters[0].Value = code;
-            object uid = DbHelperSQL.GetSingle("select top 1 UID from [ticket_book] where VERIFY_CODE=@VERIFY_CODE and datediff(day,DATE,getdate())=0 order by UID desc", parameters);
-            ticket_book tb = new ticket_book();
-            if (uid != null && uid != DBNull.Value)
-            {
-                tb.GetModel(Convert.ToInt32(uid));
-            }
+            ticket_book tb = new ticket_book(code);
             ticket t = new ticket();
             if (tb.TKT_UID.HasValue)
             {
