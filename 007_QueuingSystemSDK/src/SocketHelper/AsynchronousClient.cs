@@ -51,12 +51,13 @@ namespace SocketHelper
                     // attempted and any failure lands in the catch.
                     connectDone.WaitOne(timeOut);
                 }
+                // A fresh event per send, made before sending so a quick reply read by an earlier
+                // receive chain sets it, and a caller waiting on an earlier returned event is not
+                // woken by later replies.
+                receiveDone = new ManualResetEvent(false);
                 sendDone.Reset();
                 Send(client, data);
                 sendDone.WaitOne(timeOut);
-                // A fresh event per send, so a caller waiting on an earlier returned event is not
-                // woken by later replies.
-                receiveDone = new ManualResetEvent(false);
                 // Each call starts another BeginReceive on the same socket, alongside any chain
                 // still running from an earlier send.
                 Receive(client, callBack);
