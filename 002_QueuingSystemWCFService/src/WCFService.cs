@@ -41,5 +41,25 @@ namespace QueuingSystemWCFService
             // event log.
             return 0;
         }
+        public Notification Push(string topic, string channel, string command, string data)
+        {
+            return QueuingSystemService.MsgQueueInstance.Push(topic, channel, command, data);
+        }
+        public Notification Pull(string topic, string channel)
+        {
+            return QueuingSystemService.MsgQueueInstance.Pull(topic, channel, 0);
+        }
+        public int Acknowledge(string guid)
+        {
+            return QueuingSystemService.MsgQueueInstance.Acknowledge(guid);
+        }
+        public int Commit(string guid)
+        {
+            return QueuingSystemService.MsgQueueInstance.Commit(guid);
+        }
+        public int CommitAll(string topic, string channel)
+        {
+            return QueuingSystemService.MsgQueueInstance.CommitAll(topic, channel);
+        }
     }
 }

@@ -215,12 +215,12 @@ namespace QueuingSystemService
             var result = new JsonResult(200);
             try
             {
-                var lags = MsgQueueInstance.Lags();
+                var lags = MsgQueueInstance.Lags() ?? new List<NotificationLag>();
                 foreach (var lag in lags)
                 {
                     MsgQueueInstance.CommitAll(lag.topic, lag.channel);
                 }
-                result.effects = lags == null ? 0 : lags.Count;
+                result.effects = lags.Count;
                 result.message = "OK";
                 result.success = true;
             }

@@ -53,7 +53,7 @@ namespace QueuingSystemService
         private string GetCacheKey(Notification message)
         {
             if (message == null) return "unknown";
-            return $"{message.topic}-{message.channel}";
+            return GetCacheKey(message.topic, message.channel);
         }
 
         private string GetCacheKey(string topic, string channel)
@@ -212,7 +212,7 @@ namespace QueuingSystemService
         public bool Start()
         {
             _isRunning = true;
-            return _server.Open(8834, "QueuingSystem", false, "", "", "");
+            return _server.Open(Convert.ToInt32(System.Configuration.ConfigurationManager.AppSettings["WebSocketPort"]), "QueuingSystem", false, "", "", "");
         }
 
         public void BindSessionKey(WebSocketSession session, string topic, string channel)
@@ -275,7 +275,7 @@ namespace QueuingSystemService
 
             Notification noti = null;
             pushCache.TryRemove(cacheKey, out noti);
-            logger.InfoFormat("Message Cache Removed, GUID={0}", message.guid);
+            logger.InfoFormat("Message Cache Removed, GUID={0}", message?.guid);
         }
 
         public void ClearPushCache(string topic, string channel)
