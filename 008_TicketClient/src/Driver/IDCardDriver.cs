@@ -10,13 +10,12 @@ namespace TicketClient.Driver
         public string DriverName;
 
         /// <summary>
-        /// Creates the driver by the type's simple name within this class's assembly;
-        /// Assembly.CreateInstance returns null when no type of that name is found there.
+        /// Creates the driver by the type's full name within this class's assembly.
         /// </summary>
         public static IDCardDriver GetInstance(System.Type type)
         {
             var baseType = new IDCardDriver().GetType();
-            return (IDCardDriver)Assembly.GetAssembly(baseType).CreateInstance(type.Name);
+            return (IDCardDriver)Assembly.GetAssembly(baseType).CreateInstance(type.FullName);
         }
 
         /// <summary>
@@ -29,7 +28,17 @@ namespace TicketClient.Driver
             var list = new List<IDCardDriver>();
             var baseType = new IDCardDriver().GetType();
             var asm = Assembly.GetAssembly(baseType);
-            foreach (var t in asm.GetTypes().Where(t => t.BaseType == baseType))
+            System.Type[] types;
+            try
+            {
+                types = asm.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                // Types that cannot load here (the WPF pages under Mono) are null; the drivers are not among them.
+                types = ex.Types;
+            }
+            foreach (var t in types.Where(t => t != null && t.BaseType == baseType))
             {
                 list.Add((IDCardDriver)asm.CreateInstance(t.FullName));
             }

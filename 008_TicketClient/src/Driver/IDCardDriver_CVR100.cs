@@ -80,6 +80,8 @@ namespace TicketClient.Driver
         [DllImport(@"Lib\CVR100\Termb.dll", CallingConvention = CallingConvention.StdCall)]
         public static extern int GetJpgData(ref byte btBmp, ref int nLen);
 
+        private int port = 1001;
+
         public IDCardDriver_CVR100()
         {
             DriverName = "CVR100";
@@ -87,7 +89,7 @@ namespace TicketClient.Driver
 
         /// <summary>
         /// Probes ports 1001 through 1016 in order and stops at the first one where CVR_InitComm
-        /// returns 1; the port is left open and not recorded.
+        /// returns 1; the port is left open and recorded for Read.
         /// </summary>
         public override bool Test()
         {
@@ -98,6 +100,7 @@ namespace TicketClient.Driver
                 {
                     if (CVR_InitComm(i) == 1)
                     {
+                        port = i;
                         result = true;
                         break;
                     }
@@ -236,15 +239,15 @@ namespace TicketClient.Driver
         }
 
         /// <summary>
-        /// Always opens port 1001, regardless of which port Test found; if authentication does not
-        /// return 1, the result is null with no exception.
+        /// Opens the port Test found (1001 before any Test); if authentication does not return 1,
+        /// the result is null with no exception.
         /// </summary>
         public override QueuingSystemSDK.IDCard Read()
         {
             IDCard _Card = null;
             try
             {
-                int init_comm = CVR_InitComm(1001);
+                int init_comm = CVR_InitComm(port);
                 if (init_comm != 1)
                 {
                     throw new Exception("身份证读卡设备未连接。");
