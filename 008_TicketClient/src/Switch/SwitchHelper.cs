@@ -58,7 +58,7 @@ namespace TicketClient.Switch
             {
                 // The port object is created once and reused, so a device change found by a later
                 // Load does not take effect.
-                if (serialPort == null && DevicePort != null)
+                if (serialPort == null && !string.IsNullOrEmpty(DevicePort))
                 {
                     serialPort = new SerialPort(DevicePort, BaudRate);
                 }
@@ -79,7 +79,7 @@ namespace TicketClient.Switch
         {
             try
             {
-                if (serialPort == null && DevicePort != null)
+                if (serialPort == null && !string.IsNullOrEmpty(DevicePort))
                 {
                     serialPort = new SerialPort(DevicePort, BaudRate);
                 }
@@ -116,7 +116,7 @@ namespace TicketClient.Switch
             // The last byte of each relay command equals the sum of the first three, mod 256:
             // A0+01+01 gives A2, and A0+01+00 gives A1.
             var buffer = ToBytesFromHexString("A0 01 01 A2");
-            if (serialPort != null) {
+            if (serialPort != null && serialPort.IsOpen) {
                 serialPort.Write(buffer, 0, buffer.Length);
             }
             ClosePort();
@@ -126,7 +126,7 @@ namespace TicketClient.Switch
             Load();
             OpenPort();
             var buffer = ToBytesFromHexString("A0 01 00 A1");
-            if (serialPort != null)
+            if (serialPort != null && serialPort.IsOpen)
             {
                 serialPort.Write(buffer, 0, buffer.Length);
             }

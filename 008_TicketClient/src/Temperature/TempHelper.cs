@@ -434,6 +434,14 @@ namespace TicketClient.Temperature
             }
             byte[] bufferOthers = new byte[pos];
             Buffer.BlockCopy(buffer, 0, bufferOthers, 0, pos);
+            Unpack(bufferOthers);
+        }
+
+        /// <summary>
+        /// Decodes one received packet: A5 frames, else the older letter-prefixed format.
+        /// </summary>
+        static void Unpack(byte[] bufferOthers)
+        {
             bool isNewVer = false;
             // A framed packet starts with 0xA5, then a 4-byte big-endian sequence id, then a
             // 4-byte big-endian length. The length counts the bytes from offset 1 through the two
@@ -476,7 +484,7 @@ namespace TicketClient.Temperature
                     if ((cmdBuf[8] & 0x80) == 0x80)
                     {
                         ushort reqCode = 0;
-                        reqCode |= (ushort)((cmdBuf[8] << 8) & 0x7F);
+                        reqCode |= (ushort)((cmdBuf[8] & 0x7F) << 8);
                         reqCode |= cmdBuf[9];
                         byte cmdType = cmdBuf[10];
                         byte cmdIndex = cmdBuf[11];
@@ -501,7 +509,7 @@ namespace TicketClient.Temperature
                 if (remainLen >= 14)
                 {
                     Console.WriteLine("Next " + remainLen + ", " + bufferOthers.Length);
-                    byte[] bufNext = new byte[remainLen];
+                    byte[] bufNext = new byte[remainLen - 2];
                     Buffer.BlockCopy(bufferOthers, nextpos + 1, bufNext, 0, remainLen - 2);
 
                     remainLen = 0;
@@ -519,19 +527,19 @@ namespace TicketClient.Temperature
                     crc = Utils.CRC16_MODBus(bufNext, bufNext.Length - 2);
                     if (bufNext[bufNext.Length - 2] == ((crc >> 8) & 0xFF) && bufNext[bufNext.Length - 1] == (crc & 0xFF))        //crc ok
                     {
-                        if ((bufNext[8] & 0x80) == 0x80 && cmdLen >= 14 && cmdLen - 14 <= bufNext.Length - 12)
+                        if ((bufNext[8] & 0x80) == 0x80 && remainLen >= 14 && remainLen - 14 <= bufNext.Length - 12)
                         {
                             ushort reqCode = 0;
-                            reqCode |= (ushort)((bufNext[8] << 8) & 0x7F);
+                            reqCode |= (ushort)((bufNext[8] & 0x7F) << 8);
                             reqCode |= bufNext[9];
                             byte cmdType = bufNext[10];
                             byte cmdIndex = bufNext[11];
-                            cmdLen -= 14;
-                            byte[] data = new byte[cmdLen];
-                            Buffer.BlockCopy(bufNext, 12, data, 0, cmdLen);
+                            remainLen -= 14;
+                            byte[] data = new byte[remainLen];
+                            Buffer.BlockCopy(bufNext, 12, data, 0, remainLen);
 
                             isNewVer = true;
-                            CmdNew2Handler(seqId, reqCode, cmdType, cmdIndex, data, cmdLen);
+                            CmdNew2Handler(seqId, reqCode, cmdType, cmdIndex, data, remainLen);
                         }
                     }
                     else
