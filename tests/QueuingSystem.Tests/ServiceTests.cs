@@ -19,16 +19,21 @@ namespace QueuingSystem.Tests
     /// QueuingSystemService.exe started as the README says (mono, its App.config), from a copy of the build output
     /// whose config points at this run's databases, a speech folder and ports of its own on 127.0.0.1.
     /// </summary>
-    public sealed class ServiceProcess : IDisposable
+    public class ServiceProcess : IDisposable
     {
         public const string Url = "http://127.0.0.1:47331/QueuingSystemService";
         public const string WebSocketUrl = "ws://127.0.0.1:47332/";
-        public readonly string Folder = Path.Combine(Path.GetTempPath(), "qs-service-" + Process.GetCurrentProcess().Id);
+        public readonly string Folder;
         public string SpeechFolder => Path.Combine(Folder, "speech");
         private Process process;
 
-        public ServiceProcess()
+        public ServiceProcess() : this(47331, 47332)
         {
+        }
+
+        protected ServiceProcess(int port, int webSocketPort)
+        {
+            Folder = Path.Combine(Path.GetTempPath(), "qs-service-" + Process.GetCurrentProcess().Id + "-" + port);
             Directory.CreateDirectory(Folder);
             foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
             {
@@ -37,13 +42,13 @@ namespace QueuingSystem.Tests
             string data = (string)AppDomain.CurrentDomain.GetData("DataDirectory");
             string config = Path.Combine(Folder, "QueuingSystemService.exe.config");
             XDocument xml = XDocument.Load(config);
-            Set(xml, "appSettings", "key", "WebSocketPort", "value", "47332");
+            Set(xml, "appSettings", "key", "WebSocketPort", "value", webSocketPort.ToString());
             Set(xml, "appSettings", "key", "SpeechFolder", "value", SpeechFolder);
             Set(xml, "connectionStrings", "name", "default", "connectionString", "Data Source=" + Path.Combine(data, "default.db"));
             Set(xml, "connectionStrings", "name", "center", "connectionString", "Data Source=" + Path.Combine(data, "center.db"));
             foreach (XElement address in xml.Descendants("baseAddresses").Elements())
             {
-                address.SetAttributeValue("baseAddress", address.Attribute("baseAddress").Value.Replace(":8733/", ":47331/"));
+                address.SetAttributeValue("baseAddress", address.Attribute("baseAddress").Value.Replace(":8733/", ":" + port + "/"));
             }
             xml.Save(config);
             Start();

@@ -1,6 +1,6 @@
 using System.Security.Principal;
 
-namespace TicketClient.WPF
+namespace QueuingSystemSDK
 {
     /// <summary>
     /// Bindable item for selection lists, with a display name, a checked flag and an attached
