@@ -65,8 +65,8 @@ namespace QueuingSystemSDK
         public static void BackupTickets()
         {
             string before = " datediff(day,T.TKT_DATE,getdate())>0 ";
-            DbHelperSQL.ExecuteSql("insert into [ticket_log] (UID,TKT_ID,TKT_DATE,TKT_TIME,WIN_ID,BIZ_UID,BIZ_PREFIX,BIZ_NAME,EMP_UID,EMP_ID,EMP_NAME,START_TIME,SEC_START_TIME,END_TIME,RANK,STATUS,IS_LINK,IS_AUTO,IS_ENTERPRISE)" +
-                " select T.UID,T.TKT_ID,T.TKT_DATE,T.TKT_TIME,T.WIN_ID,T.BIZ_UID,B.PREFIX,B.NAME,T.EMP_UID,E.ID,E.NAME,T.START_TIME,T.SEC_START_TIME,T.END_TIME,T.RANK,T.STATUS,T.IS_LINK,T.IS_AUTO,T.IS_ENTERPRISE" +
+            DbHelperSQL.ExecuteSql("insert into [ticket_log] (UID,TKT_ID,TKT_DATE,TKT_TIME,WIN_ID,BIZ_UID,BIZ_PREFIX,BIZ_NAME,EMP_UID,EMP_ID,EMP_NAME,START_TIME,SEC_START_TIME,END_TIME,RANK,STATUS,IS_LINK,IS_AUTO,IS_ENTERPRISE,ENTERPRISE_ID,NSFW_ID,RANK_USER_NAME,RANK_USER_PHONE,IS_TRANSFER,TRANSFER_FROM)" +
+                " select T.UID,T.TKT_ID,T.TKT_DATE,T.TKT_TIME,T.WIN_ID,T.BIZ_UID,B.PREFIX,B.NAME,T.EMP_UID,E.ID,E.NAME,T.START_TIME,T.SEC_START_TIME,T.END_TIME,T.RANK,T.STATUS,T.IS_LINK,T.IS_AUTO,T.IS_ENTERPRISE,T.ENTERPRISE_ID,T.NSFW_ID,T.RANK_USER_NAME,T.RANK_USER_PHONE,T.IS_TRANSFER,T.TRANSFER_FROM" +
                 " from [ticket] T left join [business] B on B.UID=T.BIZ_UID left join [employee] E on E.UID=T.EMP_UID where" + before);
             DbHelperSQL.ExecuteSql("delete from [ticket] where" + before.Replace("T.", ""));
         }

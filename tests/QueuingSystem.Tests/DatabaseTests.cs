@@ -247,7 +247,7 @@ namespace QueuingSystem.Tests
             DatabaseFixture.Exec("", "insert into [employee] (ID,NAME) values ('E01',N'张三')");
             DateTime start = DateTime.Today.AddDays(-1).AddHours(9);
             ticket old = DatabaseFixture.AddTicket("A001", -1, "08:30:00", a.UID, ticket_status.complete);
-            DatabaseFixture.Exec("", "update [ticket] set WIN_ID = 2, EMP_UID = (select UID from [employee] where ID = 'E01'), START_TIME = @p0, END_TIME = @p1 where UID = @p2",
+            DatabaseFixture.Exec("", "update [ticket] set WIN_ID = 2, EMP_UID = (select UID from [employee] where ID = 'E01'), START_TIME = @p0, END_TIME = @p1, NSFW_ID = 'N07' where UID = @p2",
                 start, start.AddMinutes(5), old.UID);
             ticket today = TicketControl.CreateNewTicket(a, false, false);
 
@@ -260,6 +260,7 @@ namespace QueuingSystem.Tests
             Assert.Equal(start, log.START_TIME);
             Assert.Equal(start.AddMinutes(5), log.END_TIME);
             Assert.Equal(DateTime.Today.AddDays(-1), log.TKT_DATE);
+            Assert.Equal("N07", DatabaseFixture.Rows("", "select NSFW_ID from [ticket_log] where UID = @p0", old.UID).Rows[0][0]);
         }
     }
 }

@@ -112,7 +112,9 @@ namespace QueuingSystem.Tests
         [Fact]
         public void UpdateAndExitReachTheTablet()
         {
-            EvaluateClient.initialize("纳税服务厅", Clerk(), 30, false, (s, r, m, d) => { });
+            // an employee with no photo gets the SDK's Resources/face_unknown.png
+            EvaluateClient.initialize("纳税服务厅", new employee { UID = 33, ID = "E033", NAME = "张三" }, 30, false, (s, r, m, d) => { });
+            Assert.StartsWith("data:image", (string)tablet.WaitFor(SocketMsg.init).Message.SelectToken("msg.person.avatar"));
             EvaluateClient.updateversion("http://127.0.0.1:8851/rank.apk", "13301", null);
             JObject update = tablet.WaitFor(SocketMsg.updateApk).Message;
             Assert.Equal("http://127.0.0.1:8851/rank.apk", (string)update.SelectToken("msg.updateConfig.updateUrl"));

@@ -4,6 +4,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Web.Script.Serialization;
 using QueuingSystemSDK;
@@ -120,6 +121,9 @@ namespace QueuingSystem.Tests
         public void RunCheckStartsTheUpdaterWithTheUpdateInfoMainDecodes()
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
+            string kioskOutput = Path.Combine(dir, "../../../../../008_TicketClient/bin/Debug/net48");
+            Assert.True(File.Exists(Path.Combine(kioskOutput, "QueuingSystemUpdater.exe")));
+            Assert.Equal(new Version(1, 0, 0, 0), AssemblyName.GetAssemblyName(Path.Combine(kioskOutput, "TicketClient.exe")).Version);
             AppDomain kiosk = AppDomain.CreateDomain("kiosk", null, new AppDomainSetup
             {
                 ApplicationBase = dir,

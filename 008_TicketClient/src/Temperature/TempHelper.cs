@@ -74,8 +74,8 @@ namespace TicketClient.Temperature
         #region 加载、匹配端口
         /// <summary>
         /// Probes every CH340 serial device. Each one that answers is added to AvaliableDevices,
-        /// and the last one that answers becomes Device. The return value counts devices probed,
-        /// not devices that answered.
+        /// and the one named in temperature.ini (the tray's choice), else the last one that answers,
+        /// becomes Device. The return value counts devices probed, not devices that answered.
         /// </summary>
         public static int LoadPorts()
         {
@@ -95,6 +95,8 @@ namespace TicketClient.Temperature
                     AvaliableDevices.Add(entry);
                 }
             }
+            string chosen = QueuingSystemSDK.ConfigHelper.Read<string>("temperature.ini");
+            Device = AvaliableDevices.FirstOrDefault(o => o.Name == chosen) ?? Device;
             return entries.Count();
         }
         #endregion

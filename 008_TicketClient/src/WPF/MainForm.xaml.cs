@@ -239,7 +239,8 @@ namespace TicketClient.WPF
             }
 
             //体温感知设备
-            TempHelper.LoadPorts();
+            // In gate mode MainViewModel has already probed the ports and opened the thermometer.
+            if (!TempHelper.initlized) TempHelper.LoadPorts();
             List<DevicesEntry> tempDevices = TempHelper.AvaliableDevices;
             string tempDev = ConfigHelper.Read<string>("temperature.ini");
             MenuItem tempDevMenu = new MenuItem("体温感知");

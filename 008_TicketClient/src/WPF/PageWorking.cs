@@ -381,10 +381,10 @@ namespace TicketClient.WPF
                 ResetAvilableTime(SystemControl.GetFromDB("TICKET_ENABLED_TIME", null));
             }
             catch (Exception) { return false; }
-            // Nothing configured yet: no time limit.
+            // Nothing configured: unavailable at all times.
             if (AvalibleTime == null)
             {
-                return true;
+                return false;
             }
             if (AvalibleTime.Count > 0)
             {
