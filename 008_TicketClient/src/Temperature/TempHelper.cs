@@ -147,8 +147,8 @@ namespace TicketClient.Temperature
             };
             try
             {
-                // Only one probe port is kept, so the one from an earlier probe is closed before a
-                // new one opens the next device.
+                // Each probe's port is closed when its wait ends; the one kept from an earlier
+                // probe is disposed here before a new one opens the next device.
                 if (testPort != null)
                 {
                     try
@@ -188,6 +188,10 @@ namespace TicketClient.Temperature
             // Also reached when Open or Write throws, in which case only the 5 s timer releases
             // the wait.
             _waitHandle.WaitOne();
+            if (testPort != null && testPort.IsOpen)
+            {
+                testPort.Close();
+            }
             logger.InfoFormat("温感设备判断：{0}", bFind);
 
             return bFind;
