@@ -88,6 +88,14 @@ namespace QueuingSystem.Tests
                 Assert.Equal(new[] { updateDir }, Directory.GetDirectories(Path.Combine(root, "update")));
             }
             Assert.Equal("local", File.ReadAllText(Path.Combine(app, "QueuingSystemService.exe.config")));
+
+            // A file of the app that cannot be replaced fails the update instead of leaving it half copied.
+            string last = Path.Combine(root, "update", "1.1.0.0");
+            using (new FileStream(Path.Combine(app, "QueuingSystemService.exe"), FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                Assert.ThrowsAny<IOException>(() => new ServiceUpdater(B64("QueuingSystemService"), B64(last), B64(app), B64("QueuingSystemService"), B64("1.1.0.0"),
+                    B64(server.Url + "files/QueuingSystemService/1.1.0.0/update.zip"), B64("false"), B64("null")).UpdateProcess());
+            }
         }
 
         // U1's query: CheckUpdate reads the answer into ApiResponse<VersionsPackage> with JavaScriptSerializer and, when

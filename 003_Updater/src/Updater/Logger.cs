@@ -155,14 +155,20 @@ namespace Updater
                                 continue;
                             }
                             fs.Lock(pos, length);
-                            lockDic[pos] = length;
+                            lock (lockDic)
+                            {
+                                lockDic[pos] = length;
+                            }
                             sign = false;
                         }
                         catch (Exception)
                         {
-                            while (lockDic.ContainsKey(pos))
+                            lock (lockDic)
                             {
-                                pos += lockDic[pos];
+                                while (lockDic.ContainsKey(pos))
+                                {
+                                    pos += lockDic[pos];
+                                }
                             }
                         }
 

@@ -177,6 +177,7 @@ namespace Updater
             catch (Exception ex)
             {
                 Logger.Error(ex);
+                throw;
             }
         }
     }
