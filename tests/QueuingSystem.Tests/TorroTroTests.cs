@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using TaxHallPlatform;
 using TorroTro.Common.Exceptions;
+using TorroTro.Common.Utils;
 using TorroTro.Model;
 using TorroTro.Request;
 using Xunit;
@@ -106,6 +107,15 @@ namespace QueuingSystem.Tests
         {
             var ex = Assert.Throws<BizException>(() => new BaishuiModel(url + "gateway").SmzRxsfzBd(Comparison("/9j/face")));
             Assert.Equal("[9.1.1人像身份证比对]接口访问失败", ex.Message);
+        }
+
+        [Fact]
+        public void RepliesAndFormsAreReadWhateverTheirShape()
+        {
+            Assert.Equal(new[] { "0101", "0201" }, JsonUtils.JsonDeserialize<string[]>("[\"0101\",\"0201\"]"));
+            Assert.Equal("A001", JsonUtils.JsonDeserialize<SmzJhxtHzqhhmRequest>("\r\n {\"qhhm\":\"A001\"}").qhhm);
+            var form = HttpUtils.AnalysisHttpContent("ywId=9.1.1&debug");
+            Assert.Equal("9.1.1", Assert.Single(form.Values));
         }
     }
 }

@@ -139,10 +139,14 @@ namespace TorroTro.Common.Utils
             //利用.Net自带的解析Http路口的方法 得到一个集合
             NameValueCollection nameValueCollection = HttpUtility.ParseQueryString(content);
             // A key with one value maps to a string, a repeated key maps to a string[], and a key
-            // with no values maps to null.
+            // with no values maps to null. A parameter without "=" has no name and is left out.
             Hashtable hashtable = new Hashtable();
             foreach (string key in nameValueCollection.AllKeys)
             {
+                if (key == null)
+                {
+                    continue;
+                }
                 string[] values = nameValueCollection.GetValues(key);
                 if (values == null)
                 {
@@ -180,7 +184,8 @@ namespace TorroTro.Common.Utils
             //UTF-8 的URL编码格式化处理 用.Net自带的UrlEncode函数无法满足大写的需求 故进行二次编辑
             for (int i = 0; i < str.Length; i++)
             {
-                string c = str[i] + "";
+                // A surrogate pair (e.g. an emoji) is one character.
+                string c = char.IsSurrogatePair(str, i) ? str.Substring(i++, 2) : str[i] + "";
                 string et = HttpUtility.UrlEncode(c, encoding);
                 if (c == et)
                 {

@@ -16,9 +16,9 @@ namespace TorroTro.Common.Utils
         {
             JsonSerializerSettings setting = new JsonSerializerSettings();
             setting.NullValueHandling = NullValueHandling.Ignore;
-            // Any text not starting with "{" gives default(T). This includes JSON arrays and text
-            // with leading whitespace.
-            if (string.IsNullOrEmpty(jsonText) || !jsonText.StartsWith("{"))
+            // Text that is not a JSON object or array (leading whitespace aside) gives default(T).
+            string text = jsonText?.TrimStart();
+            if (string.IsNullOrEmpty(text) || !(text.StartsWith("{") || text.StartsWith("[")))
             {
                 return default(T);
             }
@@ -51,8 +51,9 @@ namespace TorroTro.Common.Utils
             setting.NullValueHandling = NullValueHandling.Ignore;
             IsoDateTimeConverter timeConverter = new IsoDateTimeConverter();
             timeConverter.DateTimeFormat = strDateFormat;
+            setting.Converters.Add(timeConverter);
             // The output is indented, and DateTime values use strDateFormat through the converter.
-            return JsonConvert.SerializeObject(obj, Formatting.Indented,timeConverter);
+            return JsonConvert.SerializeObject(obj, Formatting.Indented, setting);
         }
     }
 }
