@@ -45,8 +45,8 @@ namespace QueuingSystemSDK
             settings.NullValueHandling = NullValueHandling.Ignore;
             IsoDateTimeConverter converter = new IsoDateTimeConverter();
             converter.DateTimeFormat = strDateFormat;
-                        
-            return JsonConvert.SerializeObject(obj, Formatting.Indented, converter);
+            settings.Converters.Add(converter);
+            return JsonConvert.SerializeObject(obj, Formatting.Indented, settings);
         }
 
     }

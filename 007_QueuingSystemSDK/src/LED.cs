@@ -47,7 +47,10 @@ namespace QueuingSystemSDK
         {
             try
             {
-                dataSendgen(portOpen(com, bps, par, dbit, sbit), address, 1, text, 19, 7, 16, 255);
+                // The port is closed again once the text is sent, as SendText does.
+                int mm_handle = portOpen(com, bps, par, dbit, sbit);
+                dataSendgen(mm_handle, address, 1, text, 19, 7, 16, 255);
+                portClose(mm_handle, bps, 0, par, dbit, sbit);
             }
             catch (System.Exception ex)
             {
@@ -142,7 +145,10 @@ namespace QueuingSystemSDK
         {
             try
             {
-                dataSendgen(portOpen(com, bps, par, dbit, sbit), address, 1, text, 19, 7, 16, 255);
+                // The port is closed again once the text is sent, as SendText does.
+                int mm_handle = portOpen(com, bps, par, dbit, sbit);
+                dataSendgen(mm_handle, address, 1, text, 19, 7, 16, 255);
+                portClose(mm_handle, bps, 0, par, dbit, sbit);
             }
             catch (System.Exception ex)
             {

@@ -58,8 +58,8 @@ namespace QueuingSystemSDK
                     // Open Com port
                     if (pd_OpenEx(port, 9600) != -1)
                     {
-                        // Send text
-                        pd_SendSingleColorText(card, text.ToCharArray(),(int)color);
+                        // Send text; the DLL reads a 0-terminated string.
+                        pd_SendSingleColorText(card, (text + "\0").ToCharArray(),(int)color);
                     } 
                 } 
                 return;

@@ -283,8 +283,8 @@ namespace QueuingSystemSDK
         /// <returns></returns>
         public static int SendText(int com, int address, string text)
         {
-            // Any exception is logged and rethrown. Native return codes are only logged, so a
-            // failed send that does not throw still returns 0.
+            // Any exception is logged and rethrown; a send the board reports as failed is thrown
+            // too, so a return of 0 means the text was sent.
             try
             {
                 logger.Debug("NewInstance");
@@ -292,26 +292,34 @@ namespace QueuingSystemSDK
                 // between sends.
                 UInt32 InstanceID = CommuDll_NewInstance();
                 logger.DebugFormat("call CommuDll_NewInstance：{0}", InstanceID);
-                // Logs the full text at debug level, which helps match what the board shows
-                // against what was sent.
-                logger.DebugFormat("com:{0},address:{1},text：{2}", com, address, text);
+                try
+                {
+                    // Logs the full text at debug level, which helps match what the board shows
+                    // against what was sent.
+                    logger.DebugFormat("com:{0},address:{1},text：{2}", com, address, text);
 
-                // Encoding.Default is the system ANSI code page on .NET Framework, so the bytes
-                // sent depend on the machine's regional settings. The DLL reads a 0-terminated string.
-                byte[] data = Encoding.Default.GetBytes(text + "\0");
+                    // Encoding.Default is the system ANSI code page on .NET Framework, so the bytes
+                    // sent depend on the machine's regional settings. The DLL reads a 0-terminated string.
+                    byte[] data = Encoding.Default.GetBytes(text + "\0");
 
-                // For example, com = 4 gives the bytes of "com4".
-                byte[] comName = Encoding.Default.GetBytes("com" + com.ToString() + "\0");
-                // Area 2 is passed here, where QSLED_ZH passes area 0. Colour 0 and movement 0
-                // mean red and fixed by the declaration notes. The baud rate is fixed at 9600, and
-                // `address` is the screen id, where 0 broadcasts to every screen on the port.
-                int result= CommuDll_SendCharcodeDataCom(InstanceID, 2, 0, 0, data, comName, 9600, address);
-                // The send result is only logged, never checked.
-                logger.DebugFormat("call CommuDll_SendCharcodeDataCom：{0}", result);
-                // The same variable is reused for the delete result; this line runs only when the
-                // send did not throw.
-                result = CommuDll_DelInstance(InstanceID);
-                logger.DebugFormat("call CommuDll_DelInstance：{0}", result);
+                    // For example, com = 4 gives the bytes of "com4".
+                    byte[] comName = Encoding.Default.GetBytes("com" + com.ToString() + "\0");
+                    // Area 2 is passed here, where QSLED_ZH passes area 0. Colour 0 and movement 0
+                    // mean red and fixed by the declaration notes. The baud rate is fixed at 9600, and
+                    // `address` is the screen id, where 0 broadcasts to every screen on the port.
+                    int result= CommuDll_SendCharcodeDataCom(InstanceID, 2, 0, 0, data, comName, 9600, address);
+                    logger.DebugFormat("call CommuDll_SendCharcodeDataCom：{0}", result);
+                    // The DLL answers 1 for success and 0 for failure (QSLED_S's notes).
+                    if (result != 1)
+                    {
+                        throw new LEDException("CommuDll_SendCharcodeDataCom：" + result, null);
+                    }
+                }
+                finally
+                {
+                    // Deleted after a failed send too, so no instance is left behind.
+                    logger.DebugFormat("call CommuDll_DelInstance：{0}", CommuDll_DelInstance(InstanceID));
+                }
             }
             catch (Exception ex)
             {

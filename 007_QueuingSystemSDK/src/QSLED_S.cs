@@ -283,9 +283,9 @@ namespace QueuingSystemSDK
         /// Sends one line of call text to the sign at the given serial port and screen address. com
         /// is the port number without its prefix, so 3 selects "com3". address goes to the driver
         /// as the screen ID; the vendor notes say 0xff is used for point-to-point or
-        /// point-to-multipoint links. The method always returns 0 when it returns at all. The
-        /// driver's own result codes are not checked, so a return value of 0 does not show that the
-        /// sign accepted the text. On any managed exception, the error is logged and rethrown.
+        /// point-to-multipoint links. The method always returns 0 when it returns at all; a send the
+        /// driver reports as failed is thrown. On any managed exception, the error is logged and
+        /// rethrown.
         /// </summary>
         public static int SendText(int com, int address, string text)
         {
@@ -298,24 +298,34 @@ namespace QueuingSystemSDK
                 // fresh instance is created for every message, so concurrent or repeated sends
                 // never share driver state through this method.
                 uint intPtr = QSLED_S.CommuDll_NewInstance();//创建实例
-                // Encoding.Default is the machine's ANSI code page. The bytes the sign receives
-                // therefore depend on the system locale, and characters outside that code page are
-                // replaced during conversion. The sign hardware must use the same code page to
-                // show the text correctly. The vendor notes also say text containing tabs or
-                // newlines may be rejected as unsupported characters, so callers should pass a
-                // single plain line. The DLL reads a 0-terminated string.
-                byte[] content = Encoding.Default.GetBytes(text + "\0");
-                // The port name is built as lower-case "com" followed by the number and encoded
-                // the same way as the text. For example, com 12 gives the bytes of "com12".
-                byte[] comName = Encoding.Default.GetBytes("com" + com + "\0");//指定串口
-                // Area 1, colour 0 and move effect 0 are fixed here, and the baud rate is fixed at
-                // 9600. A sign configured for a different speed or area will not receive the text
-                // through this method. The integer result is discarded, so driver-side failures
-                // such as a closed port do not raise an exception here.
-                QSLED_S.CommuDll_SendCharcodeDataCom(intPtr, 1, 0, 0, content, comName, 9600, address);
-                // The instance is released only after the send call returns normally. Each call to
-                // SendText creates and deletes exactly one instance on this path.
-                QSLED_S.CommuDll_DelInstance(intPtr);//删除实例
+                try
+                {
+                    // Encoding.Default is the machine's ANSI code page. The bytes the sign receives
+                    // therefore depend on the system locale, and characters outside that code page are
+                    // replaced during conversion. The sign hardware must use the same code page to
+                    // show the text correctly. The vendor notes also say text containing tabs or
+                    // newlines may be rejected as unsupported characters, so callers should pass a
+                    // single plain line. The DLL reads a 0-terminated string.
+                    byte[] content = Encoding.Default.GetBytes(text + "\0");
+                    // The port name is built as lower-case "com" followed by the number and encoded
+                    // the same way as the text. For example, com 12 gives the bytes of "com12".
+                    byte[] comName = Encoding.Default.GetBytes("com" + com + "\0");//指定串口
+                    // Area 1, colour 0 and move effect 0 are fixed here, and the baud rate is fixed at
+                    // 9600. A sign configured for a different speed or area will not receive the text
+                    // through this method. A result other than 1 (success) is thrown, so driver-side
+                    // failures such as a closed port reach the caller.
+                    int result = QSLED_S.CommuDll_SendCharcodeDataCom(intPtr, 1, 0, 0, content, comName, 9600, address);
+                    if (result != 1)
+                    {
+                        throw new LEDException("CommuDll_SendCharcodeDataCom：" + result, null);
+                    }
+                }
+                finally
+                {
+                    // The instance is released after a failed send too. Each call to SendText
+                    // creates and deletes exactly one instance.
+                    QSLED_S.CommuDll_DelInstance(intPtr);//删除实例
+                }
             }
             catch (Exception ee)
             {
@@ -328,8 +338,7 @@ namespace QueuingSystemSDK
                 // text in Message and the original cause in InnerException.
                 throw new Exception(ee.Message, ee);
             }
-            // Reached only when no exception occurred. Callers cannot tell a successful send apart
-            // from a driver-reported failure by looking at this value.
+            // Reached only when the driver reported the text as sent.
             return 0;
         }
     }

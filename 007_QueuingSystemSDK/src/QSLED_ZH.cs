@@ -283,30 +283,39 @@ namespace QueuingSystemSDK
         /// <returns></returns>
         public static int SendText(int com, int address, string text)
         {
-            // Any exception is logged and rethrown. The native return codes are not checked, so a
-            // failed send that does not throw still returns 0.
+            // Any exception is logged and rethrown; a send the board reports as failed is thrown
+            // too, so a return of 0 means the text was sent.
             try
             {
                 // Each call gets its own instance, and the instance is deleted at the end, so no
                 // state is kept between sends.
                 UInt32 InstanceID = CommuDll_NewInstance();
+                try
+                {
+                    // Encoding.Default is the system ANSI code page on .NET Framework. The bytes the
+                    // board receives therefore depend on the machine's regional settings. Characters
+                    // outside that code page are replaced during encoding. The DLL reads a 0-terminated
+                    // string.
+                    byte[] data = Encoding.Default.GetBytes(text + "\0");
 
-                // Encoding.Default is the system ANSI code page on .NET Framework. The bytes the
-                // board receives therefore depend on the machine's regional settings. Characters
-                // outside that code page are replaced during encoding. The DLL reads a 0-terminated
-                // string.
-                byte[] data = Encoding.Default.GetBytes(text + "\0");
-
-                // The port name is built from the number, for example com = 3 gives the bytes of
-                // "com3".
-                byte[] comName = Encoding.Default.GetBytes("com" + com.ToString() + "\0");
-                // Area 0, colour 0 and movement 0 are passed, which by the declaration notes mean
-                // red and fixed. The baud rate is fixed at 9600. `address` is passed as the screen
-                // id, and per the declaration notes 0 broadcasts to every screen on the port. The
-                // return value is discarded.
-                CommuDll_SendCharcodeDataCom(InstanceID, 0, 0, 0, data, comName, 9600, address);
-                // Releases the instance created above. This runs only when the send did not throw.
-                CommuDll_DelInstance(InstanceID);
+                    // The port name is built from the number, for example com = 3 gives the bytes of
+                    // "com3".
+                    byte[] comName = Encoding.Default.GetBytes("com" + com.ToString() + "\0");
+                    // Area 0, colour 0 and movement 0 are passed, which by the declaration notes mean
+                    // red and fixed. The baud rate is fixed at 9600. `address` is passed as the screen
+                    // id, and per the declaration notes 0 broadcasts to every screen on the port. The
+                    // DLL answers 1 for success and 0 for failure (QSLED_S's notes).
+                    int result = CommuDll_SendCharcodeDataCom(InstanceID, 0, 0, 0, data, comName, 9600, address);
+                    if (result != 1)
+                    {
+                        throw new LEDException("CommuDll_SendCharcodeDataCom：" + result, null);
+                    }
+                }
+                finally
+                {
+                    // Releases the instance created above, after a failed send too.
+                    CommuDll_DelInstance(InstanceID);
+                }
             }
             catch (Exception ex)
             {

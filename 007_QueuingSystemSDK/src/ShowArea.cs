@@ -40,7 +40,7 @@ namespace QueuingSystemSDK
                 //使文字显示的比较平滑
                 g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
                 //写字 字体 颜色 坐标
-                g.DrawString(text, fount, Brushes.White, Convert.ToInt32(rectangle.Width * 0.40), (rectangle.Y + 30));
+                g.DrawString(text, fount, Brushes.White, rectangle.X + Convert.ToInt32(rectangle.Width * 0.40), (rectangle.Y + 30));
             }
         }
     }

@@ -102,6 +102,10 @@ namespace QueuingSystemSDK
         /// </summary>
         private static List<string> Messages;
         /// <summary>
+        /// Guards Messages: a send that only caches its text changes it while another send reads it.
+        /// </summary>
+        private static Object messagesLocker = new Object();
+        /// <summary>
         /// 是否忙
         /// </summary>
         public static bool isprocessing = false;
@@ -181,29 +185,32 @@ namespace QueuingSystemSDK
         /// <param name="text"></param>
         private static void AddMessage(string text)
         {
-            //  创建缓存，第一次使用
-            if (Messages == null)
+            lock (messagesLocker)
             {
-                // Created on first use, so Messages stays null until the first AddMessage.
-                Messages = new List<string>();
+                //  创建缓存，第一次使用
+                if (Messages == null)
+                {
+                    // Created on first use, so Messages stays null until the first AddMessage.
+                    Messages = new List<string>();
+                }
+                //  检查缓存中是否已存在“text”
+                if (Messages.Contains(text))
+                {
+                    //存在则删除
+                    Messages.Remove(text);
+                }
+                //  把"text"插入到第一个位置
+                Messages.Insert(0, text);
+                //  检查数量是否超过最大允许个数
+                if (Messages.Count() > 100)
+                {
+                    // Trimming starts only past 100 entries, and then keeps the newest 10. For
+                    // example, the 101st insert leaves 10 items.
+                    Messages = Messages.Take(10).ToList();
+                }
+                // Serializes the whole list on every call, so the log grows with the list size.
+                logger.DebugFormat("缓存快照：{0}", JsonUtils.JsonSerializer(Messages));
             }
-            //  检查缓存中是否已存在“text”
-            if (Messages.Contains(text))
-            {
-                //存在则删除
-                Messages.Remove(text);
-            }
-            //  把"text"插入到第一个位置
-            Messages.Insert(0, text);
-            //  检查数量是否超过最大允许个数
-            if (Messages.Count() > 100)
-            {
-                // Trimming starts only past 100 entries, and then keeps the newest 10. For
-                // example, the 101st insert leaves 10 items.
-                Messages = Messages.Take(10).ToList();
-            }
-            // Serializes the whole list on every call, so the log grows with the list size.
-            logger.DebugFormat("缓存快照：{0}", JsonUtils.JsonSerializer(Messages));
         }
 
         /// <summary>
@@ -298,7 +305,11 @@ namespace QueuingSystemSDK
                         {
                             showstyle = config.ZongHeStyle;
                             AddMessage(text);
-                            List<string> texts = Messages.Take(config.ZongHeNums).ToList();
+                            List<string> texts;
+                            lock (messagesLocker)
+                            {
+                                texts = Messages.Take(config.ZongHeNums).ToList();
+                            }
                             foreach (var item in texts)
                             {
                                 listChars.AddRange(item.ToArray());

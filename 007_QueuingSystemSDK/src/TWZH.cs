@@ -118,8 +118,7 @@ namespace QueuingSystemSDK
 
         public static DateTime LaseSend = DateTime.Now;
         /// <summary>
-        /// Always returns 0, and every exception is swallowed. A caller cannot tell from the result
-        /// whether the send succeeded.
+        /// Returns 0 once the picture is sent; a failure is thrown as LEDException.
         /// </summary>
         public static int SendImage(int LocalPort, string Host, int Width, int Height, Bitmap p, byte screenno = 1, int X = 0, int Y = 0)
         {
@@ -151,8 +150,9 @@ namespace QueuingSystemSDK
                     ClearMemory();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                throw new LEDException(ex.Message, ex);
             }
             finally
             {

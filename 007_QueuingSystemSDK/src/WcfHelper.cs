@@ -54,19 +54,20 @@ namespace QueuingSystemSDK
         }
 
         /// <summary>
-        /// Calls every URL concurrently and returns once all calls have finished. An exception from
-        /// any call surfaces as an AggregateException. An empty list returns null.
+        /// Calls every URL concurrently and returns once all calls have finished, with the first
+        /// URL's result. An exception from any call surfaces as an AggregateException. An empty
+        /// list returns null.
         /// </summary>
         public static object ExecuteMethod<T>(List<string> pUrl, string pMethodName, params object[] pParams)
         {
-            object result = null;
+            object[] results = new object[pUrl.Count];
             System.Threading.Tasks.Parallel.For(0, pUrl.Count, index =>
             {
-                result = ExecuteMethod<T>(pUrl[index], pMethodName, pParams);
+                results[index] = ExecuteMethod<T>(pUrl[index], pMethodName, pParams);
             });
 
 
-            return result;
+            return results.FirstOrDefault();
         }
 
         public static object ExecuteMethod<T>(string pUrl, string pMethodName, params object[] pParams)
@@ -116,19 +117,12 @@ namespace QueuingSystemSDK
                         (proxy as ICommunicationObject).Abort();
                         throw;
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        // Other exceptions are swallowed and the method returns null. The
-                        // exception is rethrown only when its inner exception is
-                        // EndpointNotFoundException.
-                        if (ex.InnerException != null && ex.InnerException is EndpointNotFoundException)
-                        {
-                            throw;
-                            
-                        }
+                        // Other failures, such as an unknown method name, are rethrown as well.
+                        (proxy as ICommunicationObject).Abort();
+                        throw;
                     }
-
-                    return null;
 
                 }
             }

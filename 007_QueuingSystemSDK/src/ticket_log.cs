@@ -208,7 +208,7 @@ namespace QueuingSystemSDK
         public ticket_log(long UID)
         {
             StringBuilder strSql = new StringBuilder();
-            strSql.Append("select UID,TKT_ID,TKT_DATE,TKT_TIME,WIN_ID,BIZ_UID,BIZ_PREFIX,BIZ_NAME,EMP_UID,EMP_ID,EMP_NAME,START_TIME,END_TIME,RANK,STATUS,SYNC_STATUS ");
+            strSql.Append("select UID,TKT_ID,TKT_DATE,TKT_TIME,WIN_ID,BIZ_UID,BIZ_PREFIX,BIZ_NAME,EMP_UID,EMP_ID,EMP_NAME,START_TIME,SEC_START_TIME,END_TIME,RANK,STATUS,SYNC_STATUS ");
             strSql.Append(" FROM [ticket_log] ");
             strSql.Append(" where UID=@UID ");
             SqlParameter[] parameters = {
@@ -265,6 +265,10 @@ namespace QueuingSystemSDK
                 if (ds.Tables[0].Rows[0]["START_TIME"] != DBNull.Value)
                 {
                     this.START_TIME = Convert.ToDateTime(ds.Tables[0].Rows[0]["START_TIME"]);
+                }
+                if (ds.Tables[0].Rows[0]["SEC_START_TIME"] != DBNull.Value)
+                {
+                    this.SEC_START_TIME = Convert.ToDateTime(ds.Tables[0].Rows[0]["SEC_START_TIME"]);
                 }
                 if (ds.Tables[0].Rows[0]["END_TIME"] != DBNull.Value)
                 {
@@ -446,7 +450,7 @@ namespace QueuingSystemSDK
         public void GetModel(long UID)
         {
             StringBuilder strSql = new StringBuilder();
-            strSql.Append("select UID,TKT_ID,TKT_DATE,TKT_TIME,WIN_ID,BIZ_UID,BIZ_PREFIX,BIZ_NAME,EMP_UID,EMP_ID,EMP_NAME,START_TIME,END_TIME,RANK,STATUS ");
+            strSql.Append("select UID,TKT_ID,TKT_DATE,TKT_TIME,WIN_ID,BIZ_UID,BIZ_PREFIX,BIZ_NAME,EMP_UID,EMP_ID,EMP_NAME,START_TIME,SEC_START_TIME,END_TIME,RANK,STATUS ");
             strSql.Append(" FROM [ticket_log] ");
             strSql.Append(" where UID=@UID ");
             SqlParameter[] parameters = {
@@ -504,6 +508,10 @@ namespace QueuingSystemSDK
                 if (ds.Tables[0].Rows[0]["START_TIME"] != DBNull.Value)
                 {
                     this.START_TIME = Convert.ToDateTime(ds.Tables[0].Rows[0]["START_TIME"]);
+                }
+                if (ds.Tables[0].Rows[0]["SEC_START_TIME"] != DBNull.Value)
+                {
+                    this.SEC_START_TIME = Convert.ToDateTime(ds.Tables[0].Rows[0]["SEC_START_TIME"]);
                 }
                 if (ds.Tables[0].Rows[0]["END_TIME"] != DBNull.Value)
                 {

@@ -247,8 +247,8 @@ namespace QueuingSystem.Tests
             DatabaseFixture.Exec("", "insert into [employee] (ID,NAME) values ('E01',N'张三')");
             DateTime start = DateTime.Today.AddDays(-1).AddHours(9);
             ticket old = DatabaseFixture.AddTicket("A001", -1, "08:30:00", a.UID, ticket_status.complete);
-            DatabaseFixture.Exec("", "update [ticket] set WIN_ID = 2, EMP_UID = (select UID from [employee] where ID = 'E01'), START_TIME = @p0, END_TIME = @p1, NSFW_ID = 'N07' where UID = @p2",
-                start, start.AddMinutes(5), old.UID);
+            DatabaseFixture.Exec("", "update [ticket] set WIN_ID = 2, EMP_UID = (select UID from [employee] where ID = 'E01'), START_TIME = @p0, SEC_START_TIME = @p1, END_TIME = @p2, NSFW_ID = 'N07' where UID = @p3",
+                start, start.AddMinutes(2), start.AddMinutes(5), old.UID);
             ticket today = TicketControl.CreateNewTicket(a, false, false);
 
             TicketControl.BackupTickets();
@@ -261,6 +261,14 @@ namespace QueuingSystem.Tests
             Assert.Equal(start.AddMinutes(5), log.END_TIME);
             Assert.Equal(DateTime.Today.AddDays(-1), log.TKT_DATE);
             Assert.Equal("N07", DatabaseFixture.Rows("", "select NSFW_ID from [ticket_log] where UID = @p0", old.UID).Rows[0][0]);
+
+            // A log entry loaded by its UID and saved again keeps its times.
+            ticket_log loaded = new ticket_log(old.UID);
+            loaded.STATUS = (int)ticket_status.waiting;
+            Assert.True(loaded.Update());
+            log.GetModel(old.UID);
+            Assert.Equal(start.AddMinutes(2), log.SEC_START_TIME);
+            Assert.Equal(start.AddMinutes(5), log.END_TIME);
         }
     }
 }

@@ -50,6 +50,7 @@ namespace QueuingSystem.Tests
                 "CK16A portClose handle=3",
                 "CK16B portOpen com=2 bps=9600 par=n dbit=8 sbit=1",
                 "CK16B dataSendgen handle=2 address=255 command=1 color=19 mode=7 speed=16 time=255 text=" + Hex("[Q]欢迎光临"),
+                "CK16B portClose handle=2",
             }, Sent());
         }
 
@@ -66,6 +67,11 @@ namespace QueuingSystem.Tests
                 "QSLED SendCharcodeDataCom area=1 color=0 move=0 port=com5 baud=9600 screen=2 text=" + Hex("12345678"),
                 "QSLED SendCharcodeDataCom area=0 color=0 move=0 port=com12 baud=9600 screen=0 text=" + Hex("B0031234"),
             }, Sent());
+
+            // A port the board library cannot send on is a failure, not a 0 (sent).
+            Assert.ThrowsAny<Exception>(() => QSLED.SendText(0, 1, "A004"));
+            Assert.ThrowsAny<Exception>(() => QSLED_S.SendText(0, 2, "A004"));
+            Assert.ThrowsAny<Exception>(() => QSLED_ZH.SendText(0, 0, "A004"));
         }
 
         [Fact]

@@ -4,6 +4,12 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
 using AndroidRankSDK;
 using Newtonsoft.Json.Linq;
 using QueuingSystemSDK;
@@ -115,13 +121,85 @@ namespace QueuingSystem.Tests
             // an employee with no photo gets the SDK's Resources/face_unknown.png
             EvaluateClient.initialize("纳税服务厅", new employee { UID = 33, ID = "E033", NAME = "张三" }, 30, false, (s, r, m, d) => { });
             Assert.StartsWith("data:image", (string)tablet.WaitFor(SocketMsg.init).Message.SelectToken("msg.person.avatar"));
-            EvaluateClient.updateversion("http://127.0.0.1:8851/rank.apk", "13301", null);
+            // the tablet's answer reaches the callback of the message it answers, on the client's one connection
+            BlockingCollection<string> answers = new BlockingCollection<string>();
+            EvaluateClient.updateversion("http://127.0.0.1:8851/rank.apk", "13301", answers.Add);
             JObject update = tablet.WaitFor(SocketMsg.updateApk).Message;
+            string answer;
+            Assert.True(answers.TryTake(out answer, 5000), "no answer to the update");
+            Assert.Equal((int)(short)tablet.WaitFor(SocketMsg.updateApk).MsgId, (int)JObject.Parse(answer)["MsgId"]);
             Assert.Equal("http://127.0.0.1:8851/rank.apk", (string)update.SelectToken("msg.updateConfig.updateUrl"));
             Assert.Equal("13301", (string)update.SelectToken("msg.updateConfig.unitCode"));
 
             EvaluateClient.Exit();
             Assert.NotNull(tablet.WaitFor(SocketMsg.exit));
+        }
+
+        [Fact]
+        public void AnEmployeeWhosePictureCannotBeLoadedDoesNotGetThePreviousOnes()
+        {
+            EvaluateClient.initialize("纳税服务厅", Clerk(), 30, false, (s, r, m, d) => { });
+            string first = (string)tablet.WaitFor(SocketMsg.init).Message.SelectToken("msg.person.avatar");
+            tablet.Clear();
+            EvaluateClient.initialize("纳税服务厅", new employee { UID = 34, ID = "E034", NAME = "李明", IMAGE = "file:///nonexistent/e034.png" }, 30, false, (s, r, m, d) => { });
+            Assert.NotEqual(first, (string)tablet.WaitFor(SocketMsg.init).Message.SelectToken("msg.person.avatar"));
+        }
+
+        [Fact]
+        public void ANewRatingClosesTheEarlierRatingsConnection()
+        {
+            ticket t = DatabaseFixture.AddTicket("A003", 0, "09:40:00", null, ticket_status.dealing);
+            Func<int> open = () => IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections()
+                .Count(c => c.RemoteEndPoint.Port == 9500 && c.State == TcpState.Established);
+            EvaluateClient.evaluate(t, Clerk(), s => { });
+            tablet.WaitFor(SocketMsg.evaluate);
+            int afterFirst = open();
+            tablet.Clear();
+            EvaluateClient.evaluate(t, Clerk(), s => { });
+            tablet.WaitFor(SocketMsg.evaluate);
+            Thread.Sleep(200);
+            Assert.Equal(afterFirst, open());
+        }
+
+        // The tablet closing the connection between two messages: the client connects again.
+        [Fact]
+        public void AConnectionThePeerClosedIsOpenedAgain()
+        {
+            TcpListener peer = new TcpListener(IPAddress.Loopback, 0);
+            peer.Start();
+            try
+            {
+                var client = new SocketHelper.AsynchronousClient("127.0.0.1", ((IPEndPoint)peer.LocalEndpoint).Port);
+                for (int i = 0; i < 2; i++)
+                {
+                    ManualResetEvent replied = client.AsyncSend(new byte[] { 1 });
+                    Task<TcpClient> accepted = peer.AcceptTcpClientAsync();
+                    Assert.True(accepted.Wait(5000), "message " + i + " came on no new connection");
+                    using (TcpClient connection = accepted.Result)
+                    {
+                        connection.GetStream().ReadByte();
+                        connection.GetStream().Write(new byte[] { (byte)'o', (byte)'k', 0 }, 0, 3);
+                        Assert.True(replied.WaitOne(5000));
+                    }
+                    Thread.Sleep(200);
+                }
+            }
+            finally
+            {
+                peer.Stop();
+            }
+        }
+
+        // A tablet that cannot be reached: a one-way message gives up after the connect wait.
+        [Fact]
+        public void AOneWayMessageToNoTabletReturns()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Task beat = Task.Run(() => new SocketService("127.0.0.1", port).DoBeat());
+            Assert.Same(beat, Task.WhenAny(beat, Task.Delay(15000)).Result);
         }
 
         [Fact]

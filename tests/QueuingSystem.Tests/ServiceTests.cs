@@ -179,6 +179,8 @@ namespace QueuingSystem.Tests
 
             Assert.Equal(0, (int)ServiceProcess.Soap("ReadAsync", "请A004号到4号窗口"));
             Assert.Equal(4, Wavs(4).Length);
+            // a call the service cannot take fails instead of answering null
+            Assert.ThrowsAny<Exception>(() => ServiceProcess.Soap("Speak", "请A005号到5号窗口"));
         }
 
         [Fact]

@@ -182,9 +182,9 @@ namespace QueuingSystemSDK.AndroidRankSDK
                 catch (Exception e) { logger.Warn(e.StackTrace); continue; }
                 Thread.Sleep(500);
             }
-            // After the loop only ErrCode is checked, so a reply with a matching code but a
-            // different MsgId on the last pass still counts as success.
-            if (rep == null || rep.ErrCode != 0)
+            // A reply counts only with this message's MsgId, so a stale earlier reply left in the
+            // client after the last pass timed out is not taken as success.
+            if (rep == null || rep.ErrCode != 0 || rep.MsgId != msg.msgId)
             {
                 throw new CustomException("评价器应答错误!");
             }
@@ -490,7 +490,8 @@ namespace QueuingSystemSDK.AndroidRankSDK
                     }
                 }
             }
-            catch (Exception) { }
+            // A picture that cannot be loaded gives the empty head, not the previous employee's.
+            catch (Exception) { Head = GetEmptyHead(); }
             return Head;
         }
 
@@ -828,13 +829,13 @@ namespace AndroidRankSDK
             cancelPrintScreen();
             lock (locker)
             {
-                // An earlier rating client is only logged and then replaced, without being shut
-                // down.
+                // An earlier rating client is logged and shut down before it is replaced.
                 if (stEvaluateClnt != null)
                 {
                     try
                     {
                         logger.Warn("duplicate EvaluateClnt ");
+                        stEvaluateClnt.shutdown();
                     }
                     catch (Exception) { }
                 }

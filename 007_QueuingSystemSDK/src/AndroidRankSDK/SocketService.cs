@@ -61,14 +61,12 @@ namespace AndroidRankSDK
         }
 
         /// <summary>
-        /// Head caches the first avatar that is resolved and is never cleared here, so a later call
-        /// with a different employee still returns the earlier picture.
+        /// Head holds the avatar of the employee asked for last; it is resolved again on each call.
         /// </summary>
         public static string GetHead(employee e)
         {
             try
             {
-                if (string.IsNullOrEmpty(Head))
                 {
                     // An inline base64 image takes precedence over downloading e.IMAGE.
                     if (e != null && !string.IsNullOrEmpty(e.IMAGE_BASE64))
@@ -89,10 +87,9 @@ namespace AndroidRankSDK
             }
             catch (Exception)
             {
-                // ignored
+                // A picture that cannot be loaded gives no avatar, not the previous employee's.
+                Head = string.Empty;
             }
-            // When the download or encoding fails, this returns the cached value, which may be
-            // null rather than empty.
             return Head;
         }
 
@@ -299,6 +296,7 @@ namespace AndroidRankSDK
             try
             {
                 socketClient.SendMessage(socketsend);
+                CloseOnReply(socketClient);
             }
             catch (Exception e)
             {
@@ -308,6 +306,28 @@ namespace AndroidRankSDK
                 socketClient.Shutdown(SocketShutdown.Both);
                 socketClient.Dispose();
             }
+        }
+
+        /// <summary>
+        /// Closes a message's connection on its first reply, as initialize and updateversion do.
+        /// </summary>
+        private static void CloseOnReply(SocketHelper.SocketClient socketClient)
+        {
+            socketClient.ReceiveMessage += new DG_ReceiveMessage((sender, result, client) =>
+            {
+                try
+                {
+                    if (socketClient.Socket != null && socketClient.Socket.Connected)
+                    {
+                        socketClient.Shutdown(SocketShutdown.Both);
+                    }
+                    socketClient.Dispose();
+                }
+                catch (Exception)
+                {
+                    // ignored
+                }
+            });
         }
 
         public static SocketHelper.SocketClient NormalClient { get; set; }
@@ -578,6 +598,7 @@ namespace AndroidRankSDK
                 ex.msg.bottomPartText = title;
                 byte[] socketsend = Encoding.UTF8.GetBytes(JsonUtils.JsonSerializer(ex) + "\n");
                 socketClient.SendMessage(socketsend);
+                CloseOnReply(socketClient);
                 logger.Info("退出程序 END");
             }
             catch (Exception e)
@@ -610,6 +631,7 @@ namespace AndroidRankSDK
                 msg.msg.bottomPartText = title;
                 byte[] socketsend = Encoding.UTF8.GetBytes(JsonUtils.JsonSerializer(msg) + "\n");
                 socketClient.SendMessage(socketsend);
+                CloseOnReply(socketClient);
                 logger.Info("显示文本 END");
             }
             catch (Exception e)
@@ -634,11 +656,12 @@ namespace AndroidRankSDK
                 capture.cmdId = SocketMsg.captureScreen;
                 capture.fromeWhere = 1;
                 capture.msg = new ContentMsg();
-                // Sends a single still image; the connection is not closed on success.
+                // Sends a single still image; the connection is closed on the reply.
                 capture.msg.screen = ImageUtils.getImageBase64(image);
                
                 byte[] socketsend = Encoding.UTF8.GetBytes(JsonUtils.JsonSerializer(capture) + "\n");
                 socketClient.SendMessage(socketsend);
+                CloseOnReply(socketClient);
 
             }
             catch (Exception e)
@@ -685,6 +708,7 @@ namespace AndroidRankSDK
 
                 byte[] socketsend = Encoding.UTF8.GetBytes(JsonUtils.JsonSerializer(captureQuit) + "\n");
                 socketClient.SendMessage(socketsend);
+                CloseOnReply(socketClient);
 
             }
             catch (Exception e)

@@ -15,6 +15,10 @@ namespace SocketHelper
         private IPEndPoint remoteEP;
         private Socket client;
         /// <summary>
+        /// The state of the receive chain running on client; one chain reads each connection.
+        /// </summary>
+        private StateObject receiveState;
+        /// <summary>
         /// Applied to each connect and send wait.
         /// </summary>
         private TimeSpan timeOut = new TimeSpan(0, 0, 7);
@@ -55,12 +59,20 @@ namespace SocketHelper
                 // receive chain sets it, and a caller waiting on an earlier returned event is not
                 // woken by later replies.
                 receiveDone = new ManualResetEvent(false);
+                // One receive chain per connection: a send on a connection that already has one
+                // hands it this send's callback, before sending, instead of starting a second chain.
+                bool receiving = receiveState != null && receiveState.workSocket == client;
+                if (receiving)
+                {
+                    receiveState.callback = callBack;
+                }
                 sendDone.Reset();
                 Send(client, data);
                 sendDone.WaitOne(timeOut);
-                // Each call starts another BeginReceive on the same socket, alongside any chain
-                // still running from an earlier send.
-                Receive(client, callBack);
+                if (!receiving)
+                {
+                    Receive(client, callBack);
+                }
             }
             catch (Exception ex)
             {
@@ -79,9 +91,9 @@ namespace SocketHelper
                     return false;
                 }
 
-                // Treats the socket as dead when Poll reports an error with no pending data, or
-                // when Connected is false; a dead socket is closed here.
-                bool part1 = c.Poll(1000, SelectMode.SelectError);
+                // Treats the socket as dead when it polls readable with no pending data (the peer
+                // closed it), or when Connected is false; a dead socket is closed here.
+                bool part1 = c.Poll(1000, SelectMode.SelectRead);
                 bool part2 = part1 && (c.Available == 0);
                 if ((part1 && part2) || !c.Connected)
                 {
@@ -112,8 +124,8 @@ namespace SocketHelper
                 client = new Socket(remoteEP.Address.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
                 connectDone.Reset();
                 client.BeginConnect(remoteEP, new AsyncCallback(ConnectCallback), client);
-                // Waits without a timeout, unlike AsyncSend.
-                connectDone.WaitOne();
+                // A failed connect does not set the event, so the wait is timed as in AsyncSend.
+                connectDone.WaitOne(timeOut);
             }
             // Reset before sending so a completion left over from an earlier send cannot release
             // this wait.
@@ -155,6 +167,7 @@ namespace SocketHelper
                 StateObject state = new StateObject();
                 state.callback = callBack;
                 state.workSocket = client;
+                receiveState = state;
                 result = client.BeginReceive(state.buffer, 0, StateObject.BufferSize, SocketFlags.None, new AsyncCallback(ReceiveCallback), state);
             }
             catch (Exception ex)
