@@ -32,8 +32,11 @@ int Syn_FindReader(void)
     return reader_port(READER);
 }
 
+/* A port is held by one opener at a time: opening it again before Syn_ClosePort fails. */
 int Syn_OpenPort(int port)
 {
+    if (open_port)
+        return -1;
     open_port = port != 0 && port == reader_port(READER) ? port : 0;
     return open_port ? 0 : -1;
 }

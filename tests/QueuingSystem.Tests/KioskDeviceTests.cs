@@ -87,6 +87,20 @@ namespace QueuingSystem.Tests
             Assert.Same(read, handed);
         }
 
+        // A read with no card on the IDRA16D reader leaves its port closed, so the card laid on it next is read.
+        [Fact]
+        public void CardLaidAfterAReadWithNoneIsRead()
+        {
+            string card = Path.Combine(folder, "later.txt");
+            foreach (string reader in readers)
+            {
+                Environment.SetEnvironmentVariable("IDCARD_" + reader, reader == "IDRA16D" ? card : null);
+            }
+            Assert.True(string.IsNullOrEmpty(IDCardHelper.Read()?.Name) && string.IsNullOrEmpty(IDCardHelper.Read()?.Name));
+            File.Copy(CardFile(), card);
+            Assert.Equal("330102199001011234", IDCardHelper.Read()?.Code);
+        }
+
         private static readonly MethodInfo unpack = typeof(TempHelper).GetMethod("Unpack", BindingFlags.NonPublic | BindingFlags.Static);
         private static readonly FieldInfo version = typeof(TempHelper).GetField("m_version", BindingFlags.NonPublic | BindingFlags.Static);
 
@@ -104,8 +118,22 @@ namespace QueuingSystem.Tests
             TempHelper.serialPort = new SerialPort();
             TempHelper.OnTemperatureUpdated += handler;
             unpack.Invoke(null, new object[] { frame });
-            TempHelper.OnTemperatureUpdated -= handler;
             Assert.Equal(36.52f, reading);
+
+            // a 3121 module's short CA packet passes the length gate but is no picture frame
+            Sensor sensor = (Sensor)typeof(TempHelper).GetField("sensor", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            sensor.type = 3121;
+            reading = null;
+            try
+            {
+                unpack.Invoke(null, new object[] { frame.Take(44).ToArray() });
+            }
+            finally
+            {
+                sensor.type = 0;
+                TempHelper.OnTemperatureUpdated -= handler;
+            }
+            Assert.Null(reading);
         }
 
         /// <summary>

@@ -145,8 +145,9 @@ namespace TicketClient.Driver
                     msPhotoBmp.WriteByte(halfBmpInfo[i]);
                 }
 
-                // Image.FromStream reads the stream from its current position, which after the
-                // WriteByte loop is its end.
+                // Image.FromStream reads the stream from its current position, so it is rewound
+                // after the WriteByte loop.
+                msPhotoBmp.Position = 0;
                 System.Drawing.Image imgPhoto = System.Drawing.Image.FromStream(msPhotoBmp);
                 byte[] res1 = new byte[128];
                 // bufSize is reset to 128 before every call because each call overwrites it with

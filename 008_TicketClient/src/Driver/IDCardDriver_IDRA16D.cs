@@ -181,9 +181,12 @@ namespace TicketClient.Driver
             try
             {
                 // Syn_FindReader's result is passed straight in as the port; this API reports
-                // success as 0, unlike the other drivers, which use 1.
-                if (Syn_OpenPort(Syn_FindReader()) == 0)
+                // success as 0, unlike the other drivers, which use 1. The probe closes the port
+                // again so that Read can open it.
+                int port = Syn_FindReader();
+                if (Syn_OpenPort(port) == 0)
                 {
+                    Syn_ClosePort(port);
                     result = true;
                 }
             }
@@ -228,37 +231,40 @@ namespace TicketClient.Driver
             // options inside the DLL.
             if ((Syn_OpenPort(m_iPortID) == 0))
             {
-                // If this call fails, nothing is thrown and the empty card is returned without
-                // closing the port.
-                if ((Syn_SetMaxRFByte(m_iPortID, 80, 0) == 0))
+                // The port is closed on every way out, a failed read or setting included.
+                try
                 {
-                    // Find and select results are ignored; a missing card surfaces only as a
-                    // Syn_ReadMsg failure.
-                    Syn_StartFindIDCard(m_iPortID, ref m_IIN[0], 0);
-                    Syn_SelectIDCard(m_iPortID, ref m_IDCardSNO[0], 0);
-
-                    if ((Syn_ReadMsg(m_iPortID, 0, ref _SyncIDCardData) == 0))
+                    if ((Syn_SetMaxRFByte(m_iPortID, 80, 0) == 0))
                     {
-                        _Card.Name = string.IsNullOrEmpty(_SyncIDCardData.Name) ? string.Empty : _SyncIDCardData.Name.Trim();
-                        _Card.Gender = _SyncIDCardData.Sex;
-                        _Card.Nation = _SyncIDCardData.Nation;
-                        _Card.BirthDay = _SyncIDCardData.Born;
-                        _Card.Address = _SyncIDCardData.Address;
-                        _Card.Code = _SyncIDCardData.IDCardNo;
-                        _Card.Agency = _SyncIDCardData.GrantDept;
-                        _Card.ExpireStart = _SyncIDCardData.UserLifeBegin;
-                        _Card.ExpireEnd = _SyncIDCardData.UserLifeEnd;
+                        // Find and select results are ignored; a missing card surfaces only as a
+                        // Syn_ReadMsg failure.
+                        Syn_StartFindIDCard(m_iPortID, ref m_IIN[0], 0);
+                        Syn_SelectIDCard(m_iPortID, ref m_IDCardSNO[0], 0);
 
-                        // The photo path comes from the struct filled by the DLL, following the
-                        // photo options set above.
-                        _Card.setHead(_SyncIDCardData.PhotoFileName);
-                    }
-                    else
-                    {
-                        // Thrown before the close below, so the port stays open on a read failure.
-                        throw new IdCardException("身份证信息读取失败");
-                    }
+                        if ((Syn_ReadMsg(m_iPortID, 0, ref _SyncIDCardData) == 0))
+                        {
+                            _Card.Name = string.IsNullOrEmpty(_SyncIDCardData.Name) ? string.Empty : _SyncIDCardData.Name.Trim();
+                            _Card.Gender = _SyncIDCardData.Sex;
+                            _Card.Nation = _SyncIDCardData.Nation;
+                            _Card.BirthDay = _SyncIDCardData.Born;
+                            _Card.Address = _SyncIDCardData.Address;
+                            _Card.Code = _SyncIDCardData.IDCardNo;
+                            _Card.Agency = _SyncIDCardData.GrantDept;
+                            _Card.ExpireStart = _SyncIDCardData.UserLifeBegin;
+                            _Card.ExpireEnd = _SyncIDCardData.UserLifeEnd;
 
+                            // The photo path comes from the struct filled by the DLL, following the
+                            // photo options set above.
+                            _Card.setHead(_SyncIDCardData.PhotoFileName);
+                        }
+                        else
+                        {
+                            throw new IdCardException("身份证信息读取失败");
+                        }
+                    }
+                }
+                finally
+                {
                     try
                     {
                         Syn_ClosePort(m_iPortID);

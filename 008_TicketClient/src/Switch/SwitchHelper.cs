@@ -52,6 +52,7 @@ namespace TicketClient.Switch
                 return port;
             }
         }
+        private static readonly object pulseLocker = new object();
         private static bool OpenPort()
         {
             try
@@ -116,32 +117,48 @@ namespace TicketClient.Switch
             // The last byte of each relay command equals the sum of the first three, mod 256:
             // A0+01+01 gives A2, and A0+01+00 gives A1.
             var buffer = ToBytesFromHexString("A0 01 01 A2");
-            if (serialPort != null && serialPort.IsOpen) {
-                serialPort.Write(buffer, 0, buffer.Length);
+            try
+            {
+                if (serialPort != null && serialPort.IsOpen) {
+                    serialPort.Write(buffer, 0, buffer.Length);
+                }
             }
-            ClosePort();
+            finally
+            {
+                ClosePort();
+            }
         }
         public static void Off()
         {
             Load();
             OpenPort();
             var buffer = ToBytesFromHexString("A0 01 00 A1");
-            if (serialPort != null && serialPort.IsOpen)
+            try
             {
-                serialPort.Write(buffer, 0, buffer.Length);
+                if (serialPort != null && serialPort.IsOpen)
+                {
+                    serialPort.Write(buffer, 0, buffer.Length);
+                }
             }
-            ClosePort();
+            finally
+            {
+                ClosePort();
+            }
         }
         /// <summary>
         /// Runs on a worker task so the caller is not blocked by port opening. "door open" is
-        /// logged when the pulse is queued, not when it has finished.
+        /// logged when the pulse is queued, not when it has finished. Pulses share the port, so
+        /// one runs at a time.
         /// </summary>
         public static void Tick() {
             Task.Factory.StartNew(() =>
             {
-                // Off follows On with no delay between them.
-                On();
-                Off();
+                lock (pulseLocker)
+                {
+                    // Off follows On with no delay between them.
+                    On();
+                    Off();
+                }
             });
             logger.Info("door open");
         }

@@ -605,10 +605,10 @@ namespace TicketClient.Temperature
             }
 
             // Length gate for each sensor type; the image branch below reads up to index 2053, so
-            // shorter packets must not reach it.
+            // shorter packets (a 3121's, 3122's or 3123's) must not reach it.
             if ((sensor.type == 3221 && buffer.Length >= 10090) || (sensor.type != 3221 && buffer.Length >= 2060) || (sensor.type == 3121 && buffer.Length >= 44) || (sensor.type == 3123 && buffer.Length >= 28) || (sensor.type == 3122 && buffer.Length >= 8))
             {
-                if (buffer[0] == 'C' && (buffer[1] == 'A' || buffer[1] == 'R'))
+                if (buffer.Length >= 2054 && buffer[0] == 'C' && (buffer[1] == 'A' || buffer[1] == 'R'))
                 {
                     int pos = 2;
                     for (int i = 0; i < 1024; i++)

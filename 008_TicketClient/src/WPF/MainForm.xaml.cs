@@ -322,7 +322,6 @@ namespace TicketClient.WPF
         private void CloseWindow(object sender, EventArgs e)
         {
             logger.Info("退出");
-            SystemControl.ReportWindowStatus(0, 0, 2);
             this.Close();
 
         }
@@ -712,10 +711,14 @@ namespace TicketClient.WPF
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             // Every close request, including the tray "退出" item, must be confirmed. Declining
-            // cancels the close.
+            // cancels the close; the closed status is reported only for a confirmed close.
             if(!MessageBox.Confirm("确认", "确定要退出程序吗?",true))
             {
                 e.Cancel = true;
+            }
+            else
+            {
+                SystemControl.ReportWindowStatus(0, 0, 2);
             }
         }
     }

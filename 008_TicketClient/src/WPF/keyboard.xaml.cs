@@ -76,8 +76,8 @@ namespace TicketClient.WPF
                 AutoCloser.Interval = TimeSpan.FromSeconds(seconds);
                 AutoCloser.Tick += (sender, e) =>
                 {
-                    // The timer keeps running after a tick, so Cancel is raised again every
-                    // interval until something stops it.
+                    // Stopped on its tick, so Cancel is raised once; AutoCanel starts it again.
+                    AutoCloser.Stop();
                     ButtonCancel_Click(sender, null);
                 };
                 AutoCloser.Start();                

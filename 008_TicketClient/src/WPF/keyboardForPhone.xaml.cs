@@ -130,6 +130,7 @@ namespace TicketClient.WPF
         private void ButtonClear_Click(object sender, RoutedEventArgs e)
         {
             Input.Text = string.Empty;
+            CheckPhone(Input.Text);
         }
 
         private void ButtonBack_Click(object sender, RoutedEventArgs e)

@@ -48,8 +48,7 @@ namespace TicketClient.WPF
 
         /// <summary>
         /// The first call creates the timer and hooks Tick once. Later calls only change the
-        /// interval and restart it. DispatcherTimer repeats, so Cancel is raised once per interval
-        /// until a letter key or OK stops it.
+        /// interval and restart it. The timer stops on its tick, so Cancel is raised once.
         /// </summary>
         public void AutoCanel(int seconds)
         {
@@ -60,6 +59,7 @@ namespace TicketClient.WPF
                 AutoCloser.Tick += (object sender, EventArgs e) =>
                 {
                     //调用cancel
+                    AutoCloser.Stop();
                     ButtonCancel_Click(sender, null);
                 };
                 AutoCloser.Start();
