@@ -268,9 +268,11 @@ namespace QueuingSystemService
         public Stream Resources(string id)
         {
             WebOperationContext.Current.OutgoingResponse.ContentType = "image/png";
-            System.Drawing.Bitmap img = new System.Drawing.Bitmap("D:\\test.png");
             Stream stream = new MemoryStream();
-            img.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+            using (System.Drawing.Bitmap img = new System.Drawing.Bitmap("D:\\test.png"))
+            {
+                img.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+            }
             stream.Position = 0;
             return stream;
         }

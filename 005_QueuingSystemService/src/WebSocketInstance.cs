@@ -63,11 +63,11 @@ namespace QueuingSystemService
         }
 
         private Timer MQWatcher = null;
-        private bool _isMQWatcherBusy = false;
+        private int _isMQWatcherBusy = 0;
         private void MQWatcher_Tick(object param)
         {
-            if (_isMQWatcherBusy) return;
-            _isMQWatcherBusy = true;
+            // Set and tested in one step, so overlapping ticks do not both run.
+            if (Interlocked.Exchange(ref _isMQWatcherBusy, 1) == 1) return;
             try
             {
                 if (messageQueue == null || messageQueue.Count == 0) return;
@@ -80,40 +80,44 @@ namespace QueuingSystemService
                     logger.DebugFormat("队列：{0} 消息数：{1}", key, mq == null ? 0 : mq.Count);
                     if (mq != null)
                     {
-                        Notification noti = null;
-                        pushCache.TryGetValue(key, out noti);
-                        if (noti == null && mq.Count > 0)
+                        // Commands enqueue and clear this queue on other threads.
+                        lock (mq)
                         {
-                            //从队列中取消息发送
-                            Notification topMessage = mq.FirstOrDefault();
-                            if (topMessage == null)
+                            Notification noti = null;
+                            pushCache.TryGetValue(key, out noti);
+                            if (noti == null && mq.Count > 0)
                             {
-                                mq.Dequeue(); //同时从队列里出列一个
-                                return;
+                                //从队列中取消息发送
+                                Notification topMessage = mq.FirstOrDefault();
+                                if (topMessage == null)
+                                {
+                                    mq.Dequeue(); //同时从队列里出列一个
+                                    return;
+                                }
+
+                                List<WebSocketSession> sessions = getOnlineSessions(topMessage.topic, topMessage.channel);
+                                logger.DebugFormat("队列：{0} 消费者数量：{1}", key, sessions == null ? 0 : sessions.Count);
+
+                                if (sessions == null || sessions.Count == 0) return;
+
+                                Notification msg = mq.Dequeue();
+                                if (msg != null)
+                                {
+                                    pushCache.AddOrUpdate(GetCacheKey(msg), msg, (cacheKey, oldValue) => msg);
+
+                                    logger.InfoFormat("Push Message Start. Topic={0} Channel={1}", msg.topic, msg.channel);
+                                    Push(msg);
+                                    logger.InfoFormat("Push Message End. Topic={0} Channel={1}", msg.topic, msg.channel);
+                                }
                             }
-
-                            List<WebSocketSession> sessions = getOnlineSessions(topMessage.topic, topMessage.channel);
-                            logger.DebugFormat("队列：{0} 消费者数量：{1}", key, sessions == null ? 0 : sessions.Count);
-
-                            if (sessions == null || sessions.Count == 0) return;
-
-                            Notification msg = mq.Dequeue();
-                            if (msg != null)
-                            {
-                                pushCache.AddOrUpdate(GetCacheKey(msg), msg, (cacheKey, oldValue) => msg);
-
-                                logger.InfoFormat("Push Message Start. Topic={0} Channel={1}", msg.topic, msg.channel);
-                                Push(msg);
-                                logger.InfoFormat("Push Message End. Topic={0} Channel={1}", msg.topic, msg.channel);
-                            }
-                        }
-                        else
-                        {
-                            //队列中有待进度的消息
-                            if (noti != null)
-                                logger.DebugFormat("队列：{0}  等待消息提交：guid={1}, command={2}", key, noti.guid, noti.command);
                             else
-                                logger.DebugFormat("队列：{0}  队列无消息", key);
+                            {
+                                //队列中有待进度的消息
+                                if (noti != null)
+                                    logger.DebugFormat("队列：{0}  等待消息提交：guid={1}, command={2}", key, noti.guid, noti.command);
+                                else
+                                    logger.DebugFormat("队列：{0}  队列无消息", key);
+                            }
                         }
                     }
                 });
@@ -124,7 +128,7 @@ namespace QueuingSystemService
             }
             finally
             {
-                _isMQWatcherBusy = false;
+                _isMQWatcherBusy = 0;
             }
         }
 
@@ -225,18 +229,16 @@ namespace QueuingSystemService
             if (messageQueue == null) messageQueue = new ConcurrentDictionary<string, Queue<Notification>>();
             string cacheKey = GetCacheKey(message);
 
-            Queue<Notification> queue = null;
-            messageQueue.TryGetValue(cacheKey, out queue);
-            if (queue == null)
-            {
-                queue = new Queue<Notification>();
-                messageQueue.TryAdd(cacheKey, queue);
-            }
+            // One queue per key, even when two calls add the first message at once.
+            Queue<Notification> queue = messageQueue.GetOrAdd(cacheKey, key => new Queue<Notification>());
 
-            //检查指令是否已在队列中，不存在则入队
-            if(queue.Where(s=>s.guid == message.guid).Count() == 0)
+            lock (queue)
             {
-                queue.Enqueue(message);
+                //检查指令是否已在队列中，不存在则入队
+                if(queue.Where(s=>s.guid == message.guid).Count() == 0)
+                {
+                    queue.Enqueue(message);
+                }
             }
             logger.InfoFormat("Message Cached, GUID={0}", message.guid);            
         }
@@ -251,15 +253,12 @@ namespace QueuingSystemService
             if (messageQueue == null) messageQueue = new ConcurrentDictionary<string, Queue<Notification>>();
             string cacheKey = GetCacheKey(topic, channel);
 
-            Queue<Notification> queue = null;
-            messageQueue.TryGetValue(cacheKey, out queue);
-            if (queue == null)
-            {
-                queue = new Queue<Notification>();
-                messageQueue.TryAdd(cacheKey, queue);
-            }
+            Queue<Notification> queue = messageQueue.GetOrAdd(cacheKey, key => new Queue<Notification>());
 
-            queue.Clear();
+            lock (queue)
+            {
+                queue.Clear();
+            }
             logger.InfoFormat("Push Queue Cleared, topic={0}  channel={1}", topic, channel);
         }
 
