@@ -123,7 +123,6 @@ namespace QueuingSystemSDK
                         (proxy as ICommunicationObject).Abort();
                         throw;
                     }
-
                 }
             }
         } 
