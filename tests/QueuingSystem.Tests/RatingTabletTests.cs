@@ -163,7 +163,7 @@ namespace QueuingSystem.Tests
 
         // The tablet closing the connection between two messages: the client connects again.
         [Fact]
-        public void AConnectionThePeerClosedIsOpenedAgain()
+        public async Task AConnectionThePeerClosedIsOpenedAgain()
         {
             TcpListener peer = new TcpListener(IPAddress.Loopback, 0);
             peer.Start();
@@ -174,8 +174,8 @@ namespace QueuingSystem.Tests
                 {
                     ManualResetEvent replied = client.AsyncSend(new byte[] { 1 });
                     Task<TcpClient> accepted = peer.AcceptTcpClientAsync();
-                    Assert.True(accepted.Wait(5000), "message " + i + " came on no new connection");
-                    using (TcpClient connection = accepted.Result)
+                    Assert.True(accepted == await Task.WhenAny(accepted, Task.Delay(5000)), "message " + i + " came on no new connection");
+                    using (TcpClient connection = await accepted)
                     {
                         connection.GetStream().ReadByte();
                         connection.GetStream().Write(new byte[] { (byte)'o', (byte)'k', 0 }, 0, 3);
@@ -192,14 +192,14 @@ namespace QueuingSystem.Tests
 
         // A tablet that cannot be reached: a one-way message gives up after the connect wait.
         [Fact]
-        public void AOneWayMessageToNoTabletReturns()
+        public async Task AOneWayMessageToNoTabletReturns()
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             Task beat = Task.Run(() => new SocketService("127.0.0.1", port).DoBeat());
-            Assert.Same(beat, Task.WhenAny(beat, Task.Delay(15000)).Result);
+            Assert.Same(beat, await Task.WhenAny(beat, Task.Delay(15000)));
         }
 
         [Fact]
