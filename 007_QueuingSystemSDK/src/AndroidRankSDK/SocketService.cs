@@ -147,21 +147,7 @@ namespace AndroidRankSDK
                 // The handler is attached after the send, so a reply that arrives before
                 // subscription would not reach it; the connection is closed on the first reply of
                 // any kind.
-                socketClient.ReceiveMessage += new DG_ReceiveMessage((sender, result, client) =>
-                {
-                    try
-                    {
-                        if (socketClient.Socket != null && socketClient.Socket.Connected)
-                        {
-                            socketClient.Shutdown(SocketShutdown.Both);
-                        }
-                        socketClient.Dispose();
-                    }
-                    catch (Exception)
-                    {
-                        // ignored
-                    }
-                });
+                CloseOnReply(socketClient);
             }
             catch (Exception exc)
             {
@@ -309,7 +295,8 @@ namespace AndroidRankSDK
         }
 
         /// <summary>
-        /// Closes a message's connection on its first reply, as initialize and updateversion do.
+        /// Closes a message's connection on its first reply (updateversion and doBeat do the same
+        /// with a log line of their own).
         /// </summary>
         private static void CloseOnReply(SocketHelper.SocketClient socketClient)
         {
