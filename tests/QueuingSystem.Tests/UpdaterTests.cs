@@ -129,7 +129,7 @@ namespace QueuingSystem.Tests
         public void RunCheckStartsTheUpdaterWithTheUpdateInfoMainDecodes()
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
-            string kioskOutput = Path.Combine(dir, "../../../../../008_TicketClient/bin/Debug/net48");
+            string kioskOutput = Path.Combine(dir, "../../../../../TicketClient/bin/Debug/net48");
             Assert.True(File.Exists(Path.Combine(kioskOutput, "QueuingSystemUpdater.exe")));
             Assert.Equal(new Version(1, 0, 0, 0), AssemblyName.GetAssemblyName(Path.Combine(kioskOutput, "TicketClient.exe")).Version);
             AppDomain kiosk = AppDomain.CreateDomain("kiosk", null, new AppDomainSetup
