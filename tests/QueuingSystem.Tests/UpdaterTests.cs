@@ -46,7 +46,7 @@ namespace QueuingSystem.Tests
         }
     }
 
-    /// <summary>The updater (003) and the SDK's UpdateHelper against the update server stand-in.</summary>
+    /// <summary>The updater and the SDK's UpdateHelper against the update server stand-in.</summary>
     public class UpdaterTests : IClassFixture<UpdateServerFixture>
     {
         private readonly UpdateServerFixture server;
