@@ -80,9 +80,7 @@ namespace TorroTro.Model
                 {
                     // Only the message is kept, prefixed with the interface name. The server code
                     // is not carried, unlike 9.1.1.
-                    string mess =  response?.result?.mess;
-                    string message = string.Format("[9.1.4根据身份证号码获取绑定及能级信息]接口访问失败：{0}", mess);
-                    throw new Common.Exceptions.BizException(message);
+                    throw new Common.Exceptions.BizException(string.Format("[9.1.4根据身份证号码获取绑定及能级信息]接口访问失败：{0}", response?.result?.mess));
                 }
                 return response;
 
@@ -109,8 +107,7 @@ namespace TorroTro.Model
             {
                 // No null or code check is made. Callers must handle a null response and inspect
                 // result.code themselves.
-                SmzJhxtGetBsyGlqyxxResponse response = client.execute<SmzJhxtGetBsyGlqyxxResponse>(request);
-                return response;
+                return client.execute<SmzJhxtGetBsyGlqyxxResponse>(request);
             }
             catch (Common.Exceptions.BizException ex)
             {
@@ -135,8 +132,7 @@ namespace TorroTro.Model
             {
                 // executeV2 posts plain form fields and parses the whole body as the result,
                 // without the domain.retJson envelope used by execute.
-                SmzJhxtGetBsyGlqyxxV2Result response = client.executeV2<SmzJhxtGetBsyGlqyxxV2Result>(request);
-                return response;
+                return client.executeV2<SmzJhxtGetBsyGlqyxxV2Result>(request);
             }
             catch (Common.Exceptions.BizException ex)
             {
@@ -158,8 +154,7 @@ namespace TorroTro.Model
             BsDefaultClient client = new BsDefaultClient(apiurl);
             try
             {
-                SmzJhxtSaveSjhmResponse response = client.execute<SmzJhxtSaveSjhmResponse>(request);
-                return response;
+                return client.execute<SmzJhxtSaveSjhmResponse>(request);
             }
             catch (Common.Exceptions.BizException ex)
             {
@@ -181,8 +176,7 @@ namespace TorroTro.Model
             BsDefaultClient client = new BsDefaultClient(apiurl);
             try
             {
-                SmzJhxtSaveBlnsrResponse response = client.execute<SmzJhxtSaveBlnsrResponse>(request);
-                return response;
+                return client.execute<SmzJhxtSaveBlnsrResponse>(request);
             }
             catch (Common.Exceptions.BizException ex)
             {
@@ -210,9 +204,7 @@ namespace TorroTro.Model
                 // response.
                 if (response == null || response.result == null || response.result.code != "00")
                 {
-                    string mess = response?.result?.mess;
-                    string message = string.Format("[9.2.1实名制叫号系统-回置取号号码]接口访问失败：{0}", mess);
-                    throw new Common.Exceptions.BizException(message);
+                    throw new Common.Exceptions.BizException(string.Format("[9.2.1实名制叫号系统-回置取号号码]接口访问失败：{0}", response?.result?.mess));
                 }
                 return response;
             }
@@ -239,9 +231,7 @@ namespace TorroTro.Model
                 SmzJhxtGetBsyxxByqhhmResponse response = client.execute<SmzJhxtGetBsyxxByqhhmResponse>(request);
                 if (response == null || response.result == null || response.result.code != "00")
                 {
-                    string mess = response?.result?.mess;
-                    string message = string.Format("[9.2.2实名制叫号系统-根据取号号码获取办税员信息]接口访问失败：{0}", mess);
-                    throw new Common.Exceptions.BizException(message);
+                    throw new Common.Exceptions.BizException(string.Format("[9.2.2实名制叫号系统-根据取号号码获取办税员信息]接口访问失败：{0}", response?.result?.mess));
                 }
                 return response;
             }
@@ -291,9 +281,7 @@ namespace TorroTro.Model
                 SmzJhxtGetNsrLsbsjlResponse response =  client.execute<SmzJhxtGetNsrLsbsjlResponse>(request);
                 if (response == null || response.result == null || response.result.code != "00")
                 {
-                    string mess = response?.result?.mess;
-                    string message = string.Format("[ 9.2.5实名制叫号系统-获取历史办税记录]接口访问失败：{0}", mess);
-                    throw new Common.Exceptions.BizException(message);
+                    throw new Common.Exceptions.BizException(string.Format("[ 9.2.5实名制叫号系统-获取历史办税记录]接口访问失败：{0}", response?.result?.mess));
                 }
                 return response;
             }
@@ -320,9 +308,7 @@ namespace TorroTro.Model
                 SmzJhxtSaveBsydjResponse response = client.execute<SmzJhxtSaveBsydjResponse>(request);
                 if (response == null || response.result == null || response.result.code != "00")
                 {
-                    string mess = response?.result?.mess;
-                    string message = string.Format("[9.2.6实名制叫号系统-办税员登记]接口访问失败：{0}", mess);
-                    throw new Common.Exceptions.BizException(message);
+                    throw new Common.Exceptions.BizException(string.Format("[9.2.6实名制叫号系统-办税员登记]接口访问失败：{0}", response?.result?.mess));
                 }
                 return response;
             }
@@ -349,9 +335,7 @@ namespace TorroTro.Model
                 SmzJhxtGetNsrxxBynsrsbhResponse response = client.execute<SmzJhxtGetNsrxxBynsrsbhResponse>(request);
                 if (response == null || response.result == null || response.result.code != "00")
                 {
-                    string mess = response?.result?.mess;
-                    string message = string.Format("[9.2.7实名制叫号系统-根据税号获取纳税人信息]接口访问失败：{0}", mess);
-                    throw new Common.Exceptions.BizException(message);
+                    throw new Common.Exceptions.BizException(string.Format("[9.2.7实名制叫号系统-根据税号获取纳税人信息]接口访问失败：{0}", response?.result?.mess));
                 }
                 return response;
             }
@@ -378,9 +362,7 @@ namespace TorroTro.Model
                 SmzJhxtGetXtcsResponse response = client.execute<SmzJhxtGetXtcsResponse>(request);
                 if (response == null || response.result == null || response.result.code != "00")
                 {
-                    string mess = response?.result?.mess;
-                    string message = string.Format("[9.2.8实名制叫号系统-获取系统参数]接口访问失败：{0}", mess);
-                    throw new Common.Exceptions.BizException(message);
+                    throw new Common.Exceptions.BizException(string.Format("[9.2.8实名制叫号系统-获取系统参数]接口访问失败：{0}", response?.result?.mess));
                 }
                 return response;
             }
@@ -407,9 +389,7 @@ namespace TorroTro.Model
                 SmzJhxtGetYyxxResponse response = client.execute<SmzJhxtGetYyxxResponse>(request);
                 if (response == null || response.result == null || response.result.code != "00")
                 {
-                    string mess = response?.result?.mess;
-                    string message = string.Format("[9.2.9实名制叫号系统-获取预约信息]接口访问失败：{0}", mess);
-                    throw new Common.Exceptions.BizException(message);
+                    throw new Common.Exceptions.BizException(string.Format("[9.2.9实名制叫号系统-获取预约信息]接口访问失败：{0}", response?.result?.mess));
                 }
                 return response;
             }
@@ -435,9 +415,7 @@ namespace TorroTro.Model
                 SmzJhxtXxtsResponse response = client.execute<SmzJhxtXxtsResponse>(request);
                 if (response == null || response.result == null || response.result.code != "00")
                 {
-                    string mess = response?.result?.mess;
-                    string message = string.Format("[9.2.10实名制叫号系统-窗口消息推送至管理员]接口访问失败：{0}", mess);
-                    throw new Common.Exceptions.BizException(message);
+                    throw new Common.Exceptions.BizException(string.Format("[9.2.10实名制叫号系统-窗口消息推送至管理员]接口访问失败：{0}", response?.result?.mess));
                 }
                 return response;
             }
@@ -487,9 +465,7 @@ namespace TorroTro.Model
                 // "01" returns normally, while "02" throws.
                 if (response == null || response.result == null || response.result.code != "00" && response.result.code != "01")
                 {
-                    string mess = response?.result?.mess;
-                    string message = string.Format("[9.2.12实名制叫号系统-获取办税员信息]接口访问失败：{0}", mess);
-                    throw new Common.Exceptions.BizException(message);
+                    throw new Common.Exceptions.BizException(string.Format("[9.2.12实名制叫号系统-获取办税员信息]接口访问失败：{0}", response?.result?.mess));
                 }
                 return response;
             }
@@ -516,9 +492,7 @@ namespace TorroTro.Model
                 SmzJhxtGetSssxdmResponse response = client.execute<SmzJhxtGetSssxdmResponse>(request);
                 if (response == null || response.result == null || response.result.code != "00")
                 {
-                    string mess = response?.result?.mess;
-                    string message = string.Format("[9.2.13实名制叫号系统-获取业务代码表信息]接口访问失败：{0}", mess);
-                    throw new Common.Exceptions.BizException(message);
+                    throw new Common.Exceptions.BizException(string.Format("[9.2.13实名制叫号系统-获取业务代码表信息]接口访问失败：{0}", response?.result?.mess));
                 }
                 return response;
             }
