@@ -22,10 +22,10 @@ namespace TorroTro .Model {
 		}
 
 		/// <summary>
-		/// Sends the bind request and throws BizException when the result code is anything but
+		/// Sends the face and ID card comparison and throws BizException when the result code is anything but
 		/// "00"; the raw result code is kept in the exception's Source so callers can branch on it.
 		/// </summary>
-		public SmzRxsfzBdResponse BindIdCard(BsRequest request) {
+		public SmzRxsfzBdResponse CompareFaceWithIdCard(BsRequest request) {
 			BsDefaultClient client = new BsDefaultClient(apiurl) ;
 			try {
 				SmzRxsfzBdResponse response = client.execute<SmzRxsfzBdResponse>(request);
@@ -296,7 +296,7 @@ namespace TorroTro .Model {
 		/// <summary>
 		/// No result-code check is made on this save.
 		/// </summary>
-		public SmzJhxtSaveYcxgzResponse SaveExceptionRule(BsRequest request) {
+		public SmzJhxtSaveYcxgzResponse SaveExceptionInfo(BsRequest request) {
 			BsDefaultClient client = new BsDefaultClient(apiurl) ;
 			try {
 				return client.execute<SmzJhxtSaveYcxgzResponse>(request);
@@ -325,7 +325,7 @@ namespace TorroTro .Model {
 		/// Only the generic Exception clause is present; a BizException from the client still
 		/// passes through it and is rethrown.
 		/// </summary>
-		public SmzJhxtCkbjYwbldcResponse ExportBusinessTable(BsRequest request) {
+		public SmzJhxtCkbjYwbldcResponse GetHandlingHistoryWindow(BsRequest request) {
 			BsDefaultClient client = new BsDefaultClient(apiurl) ;
 			try {
 				return client.execute<SmzJhxtCkbjYwbldcResponse>(request);
