@@ -51,8 +51,8 @@ namespace TorroTro.Client
                     {
                         // The payload is a JSON string nested in domain.retJson. A missing domain
                         // gives "", which deserializes to default(T).
-                        string strBSBU = objResponse.domain != null ? objResponse.domain.retJson :"";
-                        objBsResponse = JsonUtils.JsonDeserialize<T>(strBSBU);
+                        string strRetJson = objResponse.domain != null ? objResponse.domain.retJson :"";
+                        objBsResponse = JsonUtils.JsonDeserialize<T>(strRetJson);
 
                     }
                 }).Wait();
