@@ -84,7 +84,7 @@ namespace Updater
 
             WebClient client = new WebClient();
             client.DownloadProgressChanged +=(sender, e) => {
-                UpdateProcess(e.BytesReceived, e.TotalBytesToReceive);
+                UpdateProgress(e.BytesReceived, e.TotalBytesToReceive);
             };
             var fileBuffer = client.DownloadData(new Uri(this.downloadUrl));
             Logger.Info("更新包下载完成");
@@ -143,7 +143,7 @@ namespace Updater
                 }
             }
         }
-        public void UpdateProcess(long current, long total)
+        public void UpdateProgress(long current, long total)
         {
             string s = (((int)(current * 100f / total))).ToString()+"%";
             Logger.Info("更新包已下载：{0}", s);
