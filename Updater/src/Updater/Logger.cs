@@ -141,11 +141,11 @@ namespace Updater
                 {
                     string c = string.Format("{0} [Thread-{1}] {2}{3}", time, threadId, content, Environment.NewLine);
                     byte[] value = Encoding.UTF8.GetBytes(c);
-                    bool sign = true;
+                    bool notLocked = true;
                     long length = value.Length;
 
                     long pos = 0L;
-                    while (sign)
+                    while (notLocked)
                     {
                         try
                         {
@@ -159,7 +159,7 @@ namespace Updater
                             {
                                 lockDic[pos] = length;
                             }
-                            sign = false;
+                            notLocked = false;
                         }
                         catch (Exception)
                         {
