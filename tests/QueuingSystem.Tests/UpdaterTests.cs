@@ -61,7 +61,7 @@ namespace QueuingSystem.Tests
             return Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
         }
 
-        // U2: the service mode's arguments as Program.Main hands them over; each version in its own update folder.
+        // The service mode's arguments as Program.Main hands them over; each version in its own update folder.
         [Fact]
         public void ServiceUpdateUnzipsEachServedVersionOverTheAppFolder()
         {
@@ -98,7 +98,7 @@ namespace QueuingSystem.Tests
             }
         }
 
-        // U1's query: CheckUpdate reads the answer into ApiResponse<VersionsPackage> with JavaScriptSerializer and, when
+        // The client mode's query: CheckUpdate reads the answer into ApiResponse<VersionsPackage> with JavaScriptSerializer and, when
         // code is 0 and data.version is newer (NewerVersion), downloads data.path; else it shows message. Under Mono
         // VersionUpdateManager does not load (its WindowControl field is a WPF window), so NewerVersion is not called here.
         [Theory]
@@ -123,7 +123,7 @@ namespace QueuingSystem.Tests
             }
         }
 
-        // K1: in a domain whose entry assembly is an exe beside QueuingSystemUpdater.exe (the kiosk in production;
+        // In a domain whose entry assembly is an exe beside QueuingSystemUpdater.exe (the kiosk in production;
         // here UpdateServer.exe, whose Main stops at once without arguments), RunCheck starts the updater.
         [Fact]
         public void RunCheckStartsTheUpdaterWithTheUpdateInfoMainDecodes()
