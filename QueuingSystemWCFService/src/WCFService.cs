@@ -7,7 +7,7 @@ namespace QueuingSystemWCFService
         /// Static, so every call and every service instance shares one speech controller and one
         /// LED controller.
         /// </summary>
-        private static SpeakControl speek = new SpeakControl();
+        private static SpeakControl speak = new SpeakControl();
         private static LedControl led = new LedControl();
         /// <summary>
         /// Only queues the text and returns 0; this method never starts playback itself.
@@ -15,14 +15,14 @@ namespace QueuingSystemWCFService
         public int Read(string text)
         {
             LogHelper.GetLogHelper().CreateLog(string.Format("接受同步语音通知。内容：{0}", text));
-            speek.Add(text);
+            speak.Add(text);
             return 0;
         }
         public int ReadAsync(string text)
         {
             LogHelper.GetLogHelper().CreateLog(string.Format("接受异步语音通知。内容：{0}", text));
-            var speakItem = speek.Add(text);
-            speek.ReadAsync(speakItem);
+            var speakItem = speak.Add(text);
+            speak.ReadAsync(speakItem);
             return 0;
         }
         public int Send(System.Collections.Generic.List<LedClient> clients,string text)
