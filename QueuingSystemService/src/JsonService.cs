@@ -290,7 +290,7 @@ namespace QueuingSystemService
                 TV_CLIENT_TITLE = SystemControl.Get("TV_CLIENT_TITLE", "综合屏客户端"),
                 TV_CLIENT_VIDEO = SystemControl.Get("TV_CLIENT_VIDEO", (string)null),
                 TV_CLIENT_VIDEO_HIDE = SystemControl.Get("TV_CLIENT_VIDEO_HIDE", (string)null),
-                TV_CLIENT_VOLUME = SystemControl.Get("TV_CLIENT_VOLUME", (int)100),
+                TV_CLIENT_VOLUME = SystemControl.Get("TV_CLIENT_VOLUME", 100),
                 TV_CLIENT_HEAD_AD = SystemControl.Get("TV_CLIENT_HEAD_AD", (string)null),
                 TV_CLIENT_HEAD_SHOW = SystemControl.Get("TV_CLIENT_HEAD_SHOW", "0"),
                 TV_CLIENT_LOGO = SystemControl.Get("TV_CLIENT_LOGO", (string)null),
