@@ -378,9 +378,9 @@ namespace QueuingSystemService
                 logger.DebugFormat("服务器时间：{0}", dbtime);
                 var windows = window.GetList("");
                 var bizs = business.GetList("", false);
-                List<int> ticket_A = new List<int> { 0, 2 };
-                List<int> ticket_W = new List<int> { 3, 4 };
-                List<int> ticket_M = new List<int> { 6 };
+                List<int> ticket_A = new List<int> { (int)ticket_status.waiting, (int)ticket_status.changed };
+                List<int> ticket_W = new List<int> { (int)ticket_status.calling, (int)ticket_status.dealing };
+                List<int> ticket_M = new List<int> { (int)ticket_status.abandoned };
                 var result = new
                 {
                     CONFIG = config,
