@@ -290,7 +290,7 @@ namespace QueuingSystemService
                 TV_CLIENT_TITLE = SystemControl.Get("TV_CLIENT_TITLE", "综合屏客户端"),
                 TV_CLIENT_VIDEO = SystemControl.Get("TV_CLIENT_VIDEO", (string)null),
                 TV_CLIENT_VIDEO_HIDE = SystemControl.Get("TV_CLIENT_VIDEO_HIDE", (string)null),
-                TV_CLIENT_VOLUME = SystemControl.Get("TV_CLIENT_VOLUME", (int)100),
+                TV_CLIENT_VOLUME = SystemControl.Get("TV_CLIENT_VOLUME", 100),
                 TV_CLIENT_HEAD_AD = SystemControl.Get("TV_CLIENT_HEAD_AD", (string)null),
                 TV_CLIENT_HEAD_SHOW = SystemControl.Get("TV_CLIENT_HEAD_SHOW", "0"),
                 TV_CLIENT_LOGO = SystemControl.Get("TV_CLIENT_LOGO", (string)null),
@@ -378,9 +378,9 @@ namespace QueuingSystemService
                 logger.DebugFormat("服务器时间：{0}", dbtime);
                 var windows = window.GetList("");
                 var bizs = business.GetList("", false);
-                List<int> ticket_A = new List<int> { 0, 2 };
-                List<int> ticket_W = new List<int> { 3, 4 };
-                List<int> ticket_M = new List<int> { 6 };
+                List<int> ticket_A = new List<int> { (int)ticket_status.waiting, (int)ticket_status.changed };
+                List<int> ticket_W = new List<int> { (int)ticket_status.calling, (int)ticket_status.dealing };
+                List<int> ticket_M = new List<int> { (int)ticket_status.abandoned };
                 var result = new
                 {
                     CONFIG = config,
