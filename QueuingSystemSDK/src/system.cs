@@ -240,15 +240,15 @@ namespace QueuingSystemSDK
             foreach (DataRow dataRow in source.Tables[0].Rows)
             {
                 system systemData = new system();
-                systemData.KEY = F<string>(dataRow, "KEY");
-                systemData.MEMO = F<string>(dataRow, "MEMO");
-                systemData.VALUE = F<string>(dataRow, "VALUE");
+                systemData.KEY = GetField<string>(dataRow, "KEY");
+                systemData.MEMO = GetField<string>(dataRow, "MEMO");
+                systemData.VALUE = GetField<string>(dataRow, "VALUE");
                 systemDatas.Add(systemData);
             }
             return systemDatas;
         }
 
-        private static T F<T>(DataRow row, string fieldname)
+        private static T GetField<T>(DataRow row, string fieldname)
         {
             var value = default(T);
             try

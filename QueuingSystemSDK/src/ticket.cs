@@ -212,25 +212,25 @@ namespace QueuingSystemSDK
                 ticket model = new ticket();
                 model.UID = Convert.ToInt32(dr["UID"]);
                 model.TKT_ID = Convert.ToString(dr["TKT_ID"]);
-                model.TKT_DATE = F<DateTime>(dr, "TKT_DATE");
+                model.TKT_DATE = GetField<DateTime>(dr, "TKT_DATE");
                 model.TKT_TIME = dr["TKT_TIME"] == DBNull.Value ? null : (dr["TKT_TIME"] is TimeSpan ? ((TimeSpan)dr["TKT_TIME"]).ToString(@"hh\:mm\:ss") : Convert.ToString(dr["TKT_TIME"]));
-                model.WIN_ID = F<int>(dr, "WIN_ID");
-                model.BIZ_UID = F<int>(dr, "BIZ_UID");
-                model.EMP_UID = F<int>(dr, "EMP_UID");
-                model.START_TIME = F<DateTime>(dr, "START_TIME");
-                model.END_TIME = F<DateTime>(dr, "END_TIME");
-                model.RANK = F<int>(dr, "RANK");
-                model.STATUS = F<int>(dr, "STATUS");
+                model.WIN_ID = GetField<int>(dr, "WIN_ID");
+                model.BIZ_UID = GetField<int>(dr, "BIZ_UID");
+                model.EMP_UID = GetField<int>(dr, "EMP_UID");
+                model.START_TIME = GetField<DateTime>(dr, "START_TIME");
+                model.END_TIME = GetField<DateTime>(dr, "END_TIME");
+                model.RANK = GetField<int>(dr, "RANK");
+                model.STATUS = GetField<int>(dr, "STATUS");
                 if (dr.Table.Columns.Contains("IS_LINK"))
                 {
-                    model.IS_LINK = F<int>(dr, "IS_LINK");
+                    model.IS_LINK = GetField<int>(dr, "IS_LINK");
                 }
                 list.Add(model);
             }
             return list;
         }
 
-        private static T? F<T>(DataRow row, string fieldname) where T : struct
+        private static T? GetField<T>(DataRow row, string fieldname) where T : struct
         {
             object value = row[fieldname];
             if (value == DBNull.Value)
