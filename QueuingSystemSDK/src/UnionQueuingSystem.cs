@@ -41,10 +41,6 @@ namespace QueuingSystemSDK
     }
 
     /// <summary>
-    /// iFrameMode and FrameColor are plain ints, so the valid values come from the device, not from
-    /// an enum here.
-    /// </summary>
-    /// <summary>
     /// 字体、移动方式与设备参数：结构体只作字段类型，控制卡 DLL 未被调用
     /// </summary>
     public struct User_FontSet
@@ -59,6 +55,10 @@ namespace QueuingSystemSDK
     {
     }
 
+    /// <summary>
+    /// iFrameMode and FrameColor are plain ints, so the valid values come from the device, not from
+    /// an enum here.
+    /// </summary>
     public struct User_PartInfo
     {
         public int iX;
