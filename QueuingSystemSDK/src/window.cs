@@ -467,8 +467,7 @@ namespace QueuingSystemSDK
                         ServiceMapping mapping = new ServiceMapping();
                         mapping.Address = Convert.ToString(dr["ADDRESS"]);
                         mapping.WindowUID = Convert.ToInt32(dr["WIN_UID"]);
-                        int typeValue = Convert.ToInt32(dr["SRV_TYPE"]);
-                        mapping.ServiceType = (ServiceType)typeValue;
+                        mapping.ServiceType = (ServiceType)Convert.ToInt32(dr["SRV_TYPE"]);
                         mapping.Params = System.Convert.ToString(dr["PARAMS"]);
                         list.Add(mapping);
                     }
