@@ -352,17 +352,17 @@ namespace QueuingSystemSDK
         /// <summary>
         /// 是否存在该TKT_UID的预约
         /// </summary>
-        /// <param name="TKT_ID"></param>
+        /// <param name="TKT_UID"></param>
         /// <returns></returns>
-        public bool ExistsByTKTID(int TKT_ID)
+        public bool ExistsByTKTUID(int TKT_UID)
         {
 
             StringBuilder strSql = new StringBuilder();
             strSql.Append("select count(1) from [ticket_book]");
-            strSql.Append(" where TKT_UID=@TKT_ID ");
+            strSql.Append(" where TKT_UID=@TKT_UID ");
             SqlParameter[] parameters = {
-					new SqlParameter("@TKT_ID", SqlDbType.Int)			};
-            parameters[0].Value = TKT_ID;
+					new SqlParameter("@TKT_UID", SqlDbType.Int)			};
+            parameters[0].Value = TKT_UID;
 
             return DbHelperSQL.Exists(strSql.ToString(), parameters);
         }
