@@ -359,9 +359,9 @@ namespace QueuingSystemSDK
 
             StringBuilder strSql = new StringBuilder();
             strSql.Append("select count(1) from [ticket_book]");
-            strSql.Append(" where TKT_UID=@TKT_UID ");
+            strSql.Append(" where TKT_UID=@TKT_ID ");
             SqlParameter[] parameters = {
-					new SqlParameter("@TKT_UID", SqlDbType.Int)			};
+					new SqlParameter("@TKT_ID", SqlDbType.Int)			};
             parameters[0].Value = TKT_UID;
 
             return DbHelperSQL.Exists(strSql.ToString(), parameters);
