@@ -19,7 +19,7 @@ namespace QueuingSystemSDK
         /// <summary>
         ///       调用WCF服务的方法，带参数
         /// </summary>
-        public static object ExecuteMetod<T>(string uri, string methodName, params object[] args)
+        public static object ExecuteWSHttpMethod<T>(string uri, string methodName, params object[] args)
         {
             WSHttpBinding ws = new WSHttpBinding();
             EndpointAddress address = new EndpointAddress(uri);
