@@ -55,11 +55,11 @@ namespace TicketClient.WPF
         {
             this.Focus();
             //强制进入双击标题栏事件，这样就触发了大小自适应。
-            RoutedEventArgs tttt = new RoutedEventArgs();
-            tttt.RoutedEvent = Control.MouseDoubleClickEvent;
+            RoutedEventArgs doubleClick = new RoutedEventArgs();
+            doubleClick.RoutedEvent = Control.MouseDoubleClickEvent;
             if (this.Keyboard != null)
             {
-                this.Keyboard.Title.RaiseEvent(tttt);
+                this.Keyboard.Title.RaiseEvent(doubleClick);
             }
             
         }
