@@ -450,11 +450,11 @@ namespace TicketClient.WPF
             {
                 logger.Info("同步预约数据");
                 TorroTro.Model.BaishuiModel mbxt = new TorroTro.Model.BaishuiModel(SystemControl.Get("REALNAME_CHECK_API"));
-                TorroTro.Request.SmzJhxtGetYyxxRequest queryNSRXXRequest = new TorroTro.Request.SmzJhxtGetYyxxRequest();
-                queryNSRXXRequest.bsdt_djxh = SystemControl.Get("BS_TAX_REGNUM");
-                queryNSRXXRequest.rq_q = DateTime.Now.ToString("yyyy-MM-dd");
-                queryNSRXXRequest.rq_z = DateTime.Now.ToString("yyyy-MM-dd");
-                var dataObject = mbxt.SmzJhxtGetYyxx(queryNSRXXRequest);
+                TorroTro.Request.SmzJhxtGetYyxxRequest queryYyxxRequest = new TorroTro.Request.SmzJhxtGetYyxxRequest();
+                queryYyxxRequest.bsdt_djxh = SystemControl.Get("BS_TAX_REGNUM");
+                queryYyxxRequest.rq_q = DateTime.Now.ToString("yyyy-MM-dd");
+                queryYyxxRequest.rq_z = DateTime.Now.ToString("yyyy-MM-dd");
+                var dataObject = mbxt.SmzJhxtGetYyxx(queryYyxxRequest);
                 if(dataObject!=null && dataObject.result!=null)
                 {
                     if (dataObject.result.dataList != null)
