@@ -148,9 +148,9 @@ namespace TicketClient.WPF
             lines.Add(new PrintLine(_biz.NAME, 15));
 
             //尝试获取号类特定内容(目前特指手机尾号)
-            String STKT_TEXT = ValidationManager.DefaultPhone;
-            IDCard NTKT_TEXT = ValidationManager.IDCard;
-            string sp = SystemControl.TryFindSpecialText(STKT_TEXT, NTKT_TEXT);
+            String phone = ValidationManager.DefaultPhone;
+            IDCard card = ValidationManager.IDCard;
+            string sp = SystemControl.TryFindSpecialText(phone, card);
             //票号
             if (t.GetTicketCate() == ticket_type.book)
             {
@@ -237,9 +237,9 @@ namespace TicketClient.WPF
         {
             // All sizes scale against a 400-unit-wide reference page. For example, a 280-wide page
             // gives size 0.7, so a 25pt ticket number prints at 17.5pt.
-            float itemPrinter = ev.PageBounds.Width;
+            float pageWidth = ev.PageBounds.Width;
             ev.PageSettings.Margins = new System.Drawing.Printing.Margins(0, 0, 0, 0);
-            float size = itemPrinter / 400;
+            float size = pageWidth / 400;
             float fix = 0f;
             System.Drawing.StringFormat format = new System.Drawing.StringFormat();
             format.Alignment = System.Drawing.StringAlignment.Center;
