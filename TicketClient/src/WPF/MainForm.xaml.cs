@@ -251,7 +251,7 @@ namespace TicketClient.WPF
                 tempDevMenu.MenuItems.Add(m);
                 // With nothing saved, the item is checked only if it is the same instance as
                 // TempHelper.Device. Otherwise matching is by name only.
-                if((string.IsNullOrEmpty(tempDev) && (object)TempHelper.Device==(object)item) || item.Name == tempDev)
+                if((string.IsNullOrEmpty(tempDev) && TempHelper.Device==item) || item.Name == tempDev)
                 {
                     m.Checked = true;
                 }

@@ -267,7 +267,7 @@ namespace TicketClient.WPF
                     height = ev.Graphics.MeasureString(line.text, font, ev.PageBounds.Width, format).Height;
                     System.Drawing.RectangleF rectF = new System.Drawing.RectangleF();
                     rectF.Location = new System.Drawing.PointF(0, fix);
-                    rectF.Size = new System.Drawing.Size((Int32)ev.PageBounds.Width, (Int32)height);
+                    rectF.Size = new System.Drawing.Size(ev.PageBounds.Width, (Int32)height);
                     //绘制文本
                     ev.Graphics.DrawString(line.text, font, System.Drawing.Brushes.Black, rectF, format);
                     fix += height;
