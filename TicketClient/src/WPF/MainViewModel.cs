@@ -196,7 +196,7 @@ namespace TicketClient.WPF
 
         private void Start()
         {
-            if (!StepManager.CheckAviable())
+            if (!StepManager.CheckAvailable())
             {
                 MessageBox.Show("提示", SystemControl.Get("TICKET_ENABLED_MSG", "未到取号时间或已过取号时间"), true);
                 return;

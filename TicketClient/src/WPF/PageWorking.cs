@@ -354,7 +354,7 @@ namespace TicketClient.WPF
     /// </summary>
     public class StepManager
     {
-        public static List<TimeRange> AvalibleTime;
+        public static List<TimeRange> AvailableTime;
         private static Dictionary<string, Page> PageCache = new Dictionary<string, Page>();
         public static List<ActionInfo> Actions;
         public static List<StepsInfo> Steps;
@@ -368,7 +368,7 @@ namespace TicketClient.WPF
         /// <summary>
         /// 依据当前的时间戳检查功能是否可用
         /// </summary>
-        public static bool CheckAviable()
+        public static bool CheckAvailable()
         {
             bool bret = false;
             // Server time is used for the comparison, while the windows are built on the local
@@ -378,21 +378,21 @@ namespace TicketClient.WPF
             {
                 // A malformed configuration makes parsing throw, and the kiosk then reports
                 // unavailable.
-                ResetAvilableTime(SystemControl.GetFromDB("TICKET_ENABLED_TIME", null));
+                ResetAvailableTime(SystemControl.GetFromDB("TICKET_ENABLED_TIME", null));
             }
             catch (Exception) { return false; }
             // Nothing configured: unavailable at all times.
-            if (AvalibleTime == null)
+            if (AvailableTime == null)
             {
                 return false;
             }
-            if (AvalibleTime.Count > 0)
+            if (AvailableTime.Count > 0)
             {
                 // This rebuilds the windows from the same string so they carry today's date when
                 // the date has changed since the last parse.
-                ResetAvilableTime(AvalibleTime.First().Config);
+                ResetAvailableTime(AvailableTime.First().Config);
             }
-            foreach (TimeRange t in AvalibleTime)
+            foreach (TimeRange t in AvailableTime)
             {
                 // Both ends are inclusive. A window whose end is earlier than its start, such as
                 // one spanning midnight, never matches.
@@ -432,12 +432,12 @@ namespace TicketClient.WPF
         /// "08:30-12:00|13:30-17:00". Each piece needs a "-" or indexing [1] throws. Empty input
         /// leaves the previous windows as they were.
         /// </summary>
-        public static void ResetAvilableTime(string time_configs)
+        public static void ResetAvailableTime(string time_configs)
         {
             if (!string.IsNullOrEmpty(time_configs))
             {
                 string[] sets = time_configs.Split("|".ToCharArray());
-                AvalibleTime = new List<TimeRange>();
+                AvailableTime = new List<TimeRange>();
                 foreach (string s in sets)
                 {
                     TimeRange t = new TimeRange();
@@ -445,7 +445,7 @@ namespace TicketClient.WPF
                     t.TimeStart = Convert.ToDateTime(date + " " + s.Split("-".ToCharArray())[0]);
                     t.TimeEnd = Convert.ToDateTime(date + " " + s.Split("-".ToCharArray())[1]);
                     t.Config = time_configs;
-                    AvalibleTime.Add(t);
+                    AvailableTime.Add(t);
                 }
             }
         }
