@@ -32,7 +32,7 @@ namespace TicketClient.Switch
 
             foreach (var entry in devices)
             {
-                var length = TempHelper.AvaliableDevices.Where(e=> e.Name == entry.Name).ToList().Count;
+                var length = TempHelper.AvailableDevices.Where(e=> e.Name == entry.Name).ToList().Count;
                 if(length==0)
                 device = entry;
             }
@@ -44,10 +44,10 @@ namespace TicketClient.Switch
                 string port = string.Empty;
                 if (device == null || string.IsNullOrEmpty(device.Name)) return port;
                 System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex(".*\\((COM[\\d]+)\\).*", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                var mactcher = r.Match(device.Name);
-                if (mactcher.Success && mactcher.Groups.Count > 1)
+                var matcher = r.Match(device.Name);
+                if (matcher.Success && matcher.Groups.Count > 1)
                 {
-                    port = mactcher.Groups[1].Value;
+                    port = matcher.Groups[1].Value;
                 }
                 return port;
             }

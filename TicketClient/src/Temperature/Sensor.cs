@@ -6,6 +6,6 @@ namespace TicketClient.Temperature
     public class Sensor
     {
         public int type;
-        public bool suportDistance;
+        public bool supportDistance;
     }
 }

@@ -29,11 +29,11 @@ namespace TicketClient.Temperature
         private static bool exit_flag = false;
         private static Sensor sensor = new Sensor();
         public static SerialPort serialPort;
-        public static bool SerialPortRuning = false;
+        public static bool SerialPortRunning = false;
         public static DevicesEntry Device;
         public const int BaudRate = 115200;
-        public static List<DevicesEntry> AvaliableDevices = new List<DevicesEntry>();
-        public static bool initlized = false;
+        public static List<DevicesEntry> AvailableDevices = new List<DevicesEntry>();
+        public static bool initialized = false;
 
         /// <summary>
         /// Polling is driven by replies: each decoded temperature queues the next request 50 ms
@@ -62,10 +62,10 @@ namespace TicketClient.Temperature
             string port = string.Empty;
             if (entry == null || string.IsNullOrEmpty(entry.Name)) return port;
             Regex r = new Regex(".*\\((COM[\\d]+)\\).*", RegexOptions.IgnoreCase);
-            var mactcher = r.Match(entry.Name);
-            if (mactcher.Success && mactcher.Groups.Count > 1)
+            var matcher = r.Match(entry.Name);
+            if (matcher.Success && matcher.Groups.Count > 1)
             {
-                port = mactcher.Groups[1].Value;
+                port = matcher.Groups[1].Value;
             }
             return port;
         }
@@ -73,13 +73,13 @@ namespace TicketClient.Temperature
 
         #region 加载、匹配端口
         /// <summary>
-        /// Probes every CH340 serial device. Each one that answers is added to AvaliableDevices,
+        /// Probes every CH340 serial device. Each one that answers is added to AvailableDevices,
         /// and the one named in temperature.ini (the tray's choice), else the last one that answers,
         /// becomes Device. The return value counts devices probed, not devices that answered.
         /// </summary>
         public static int LoadPorts()
         {
-            AvaliableDevices.Clear();
+            AvailableDevices.Clear();
             IEnumerable<DevicesEntry> entries = DevicesHelper.GetDevice("USB-SERIAL CH340");
             if (entries == null || entries.Count() <= 0)
             {
@@ -92,11 +92,11 @@ namespace TicketClient.Temperature
                 {
                     Device = entry;
                     logger.InfoFormat("匹配到温感设备：{0}", entry.Name);
-                    AvaliableDevices.Add(entry);
+                    AvailableDevices.Add(entry);
                 }
             }
             string chosen = QueuingSystemSDK.ConfigHelper.Read<string>("temperature.ini");
-            Device = AvaliableDevices.FirstOrDefault(o => o.Name == chosen) ?? Device;
+            Device = AvailableDevices.FirstOrDefault(o => o.Name == chosen) ?? Device;
             return entries.Count();
         }
         #endregion
@@ -215,7 +215,7 @@ namespace TicketClient.Temperature
             try
             {
                 var span = DateTime.Now - latestDate;
-                if (!SerialPortRuning && span.TotalSeconds > 10)
+                if (!SerialPortRunning && span.TotalSeconds > 10)
                 {
                     OpenPort();
                     SendCommand(Commands.QCALC_TEMP_CMD);
@@ -238,12 +238,12 @@ namespace TicketClient.Temperature
             serialPort.ReceivedBytesThreshold = 1;
             serialPort.Encoding = Encoding.UTF8;
             serialPort.DataReceived += serialPort_DataReceived;
-            initlized = true;
+            initialized = true;
         }
         public static bool OpenPort()
         {
 
-            if (!initlized) Init();
+            if (!initialized) Init();
             if (Device == null || string.IsNullOrEmpty(getDevicePort(Device))) return false;
             try
             {
@@ -301,8 +301,8 @@ namespace TicketClient.Temperature
             {
                 // Events that arrive while a packet is still being assembled are dropped. Their
                 // bytes stay in the port and are read by the running handler.
-                if (SerialPortRuning) return;
-                SerialPortRuning = true;
+                if (SerialPortRunning) return;
+                SerialPortRunning = true;
                 {
                     try
                     {
@@ -317,7 +317,7 @@ namespace TicketClient.Temperature
                     }
                     finally
                     {
-                        SerialPortRuning = false;
+                        SerialPortRunning = false;
                     }
 
                 }
@@ -405,7 +405,7 @@ namespace TicketClient.Temperature
                     // the sensor type has arrived; otherwise waiting continues.
                     if (bytes == 0 && m_device_type == 2)
                     {
-                        if ((sensor.type == 3121 && ((!sensor.suportDistance && pos >= 36 + 2) || pos >= 44 + 2)) || (sensor.type == 3123 && pos >= 24) || (sensor.type == 3142 && pos >= 90))        //received Completed!
+                        if ((sensor.type == 3121 && ((!sensor.supportDistance && pos >= 36 + 2) || pos >= 44 + 2)) || (sensor.type == 3123 && pos >= 24) || (sensor.type == 3142 && pos >= 90))        //received Completed!
                         {
                             break;
                         }
@@ -621,7 +621,7 @@ namespace TicketClient.Temperature
                     // 52 give 36.52.
                     float temperature = (float)(buffer[2052] + buffer[2053] / 100.0);
                     // Subscribers, including the static constructor's re-poll, run on the serial
-                    // event thread while SerialPortRuning is still set.
+                    // event thread while SerialPortRunning is still set.
                     OnTemperatureUpdated?.Invoke(temperature);
                     return;
                 }

@@ -240,8 +240,8 @@ namespace TicketClient.WPF
 
             //体温感知设备
             // In gate mode MainViewModel has already probed the ports and opened the thermometer.
-            if (!TempHelper.initlized) TempHelper.LoadPorts();
-            List<DevicesEntry> tempDevices = TempHelper.AvaliableDevices;
+            if (!TempHelper.initialized) TempHelper.LoadPorts();
+            List<DevicesEntry> tempDevices = TempHelper.AvailableDevices;
             string tempDev = ConfigHelper.Read<string>("temperature.ini");
             MenuItem tempDevMenu = new MenuItem("体温感知");
             foreach(var item in tempDevices)
