@@ -109,13 +109,13 @@ namespace TicketClient.Temperature
                 // Nothing is sent and no watchdog starts if the port cannot be opened.
                 if (!OpenPort()) return;
                 SendCommand(Commands.QCALC_TEMP_CMD);
-                if (StatusWatcer == null) StatusWatcer = new System.Timers.Timer();
-                StatusWatcer.Interval = 5000;
+                if (StatusWatcher == null) StatusWatcher = new System.Timers.Timer();
+                StatusWatcher.Interval = 5000;
                 // Removing the handler before adding it keeps repeated Start calls from firing the
                 // tick more than once per interval.
-                StatusWatcer.Elapsed -= StatusWatcer_Tick;
-                StatusWatcer.Elapsed += StatusWatcer_Tick;
-                StatusWatcer.Start();
+                StatusWatcher.Elapsed -= StatusWatcher_Tick;
+                StatusWatcher.Elapsed += StatusWatcher_Tick;
+                StatusWatcher.Start();
             }
             catch (Exception ex)
             {
@@ -198,19 +198,19 @@ namespace TicketClient.Temperature
         }
         public static void Stop()
         {
-            if (StatusWatcer != null)
+            if (StatusWatcher != null)
             {
-                StatusWatcer.Stop();
+                StatusWatcher.Stop();
                 ClosePort();
             }
         }
         private static DateTime latestDate = DateTime.Now;
-        private static System.Timers.Timer StatusWatcer = null;
+        private static System.Timers.Timer StatusWatcher = null;
         /// <summary>
         /// Watchdog: if no packet has been handled for over 10 s and no handler is running, the
         /// port is reopened and a new request is sent to restart the reply-driven polling loop.
         /// </summary>
-        private static void StatusWatcer_Tick(object sender, EventArgs e)
+        private static void StatusWatcher_Tick(object sender, EventArgs e)
         {
             try
             {

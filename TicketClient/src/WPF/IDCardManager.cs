@@ -12,7 +12,7 @@ namespace TicketClient.WPF
         /// The timer is shared by every caller because Start, Stop and the tick handler are all
         /// static.
         /// </summary>
-        public static Timer IDCardWatcer = null;
+        public static Timer IDCardWatcher = null;
         public static IDCard card = null;
         public static EventHandler OnProcessCompleted;
 
@@ -21,23 +21,23 @@ namespace TicketClient.WPF
         /// </summary>
         public  static void Start()
         {
-            if (IDCardWatcer == null)
+            if (IDCardWatcher == null)
             {
-                IDCardWatcer = new Timer();
+                IDCardWatcher = new Timer();
             }
-            IDCardWatcer.Interval = 1000;
+            IDCardWatcher.Interval = 1000;
             // Removing the handler before adding it leaves exactly one subscription, however often
             // Start is called.
-            IDCardWatcer.Elapsed -= new ElapsedEventHandler(IDCardWatcer_Tick);
-            IDCardWatcer.Elapsed += new ElapsedEventHandler(IDCardWatcer_Tick);
-            IDCardWatcer.Start();
+            IDCardWatcher.Elapsed -= new ElapsedEventHandler(IDCardWatcher_Tick);
+            IDCardWatcher.Elapsed += new ElapsedEventHandler(IDCardWatcher_Tick);
+            IDCardWatcher.Start();
             GC.Collect();
         }
 
         public static void Stop()
         {
-            if(IDCardWatcer != null)
-                IDCardWatcer.Stop();
+            if(IDCardWatcher != null)
+                IDCardWatcher.Stop();
         }
 
         /// <summary>
@@ -45,10 +45,10 @@ namespace TicketClient.WPF
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        static void IDCardWatcer_Tick(object sender, ElapsedEventArgs e)
+        static void IDCardWatcher_Tick(object sender, ElapsedEventArgs e)
         {
             //1 停止身份证扫描
-            IDCardWatcer.Stop();
+            IDCardWatcher.Stop();
             // The timer stays stopped while the reader is busy. It restarts after a null card or
             // an exception, but not after a successful read.
             try
@@ -59,7 +59,7 @@ namespace TicketClient.WPF
                 {
                     if (string.IsNullOrEmpty(card.Name))
                     {
-                        IDCardWatcer.Start();
+                        IDCardWatcher.Start();
                         return;
                     }
                     WinAPI.LastCardReadTime = DateTime.Now;
@@ -69,7 +69,7 @@ namespace TicketClient.WPF
                 else
                 {                    
                     //1 重启身份证扫描
-                    IDCardWatcer.Start();
+                    IDCardWatcher.Start();
                 }
             }
             catch (IdCardException ex)
@@ -78,13 +78,13 @@ namespace TicketClient.WPF
                 // System.Timers.Timer raises Elapsed on a thread-pool thread, so the message is
                 // shown through the UI dispatcher.
                 System.Windows.Application.Current.Dispatcher.Invoke(() => MessageBox.Show("提示", ex.Message, true));
-                IDCardWatcer.Start();
+                IDCardWatcher.Start();
             }
             catch (Exception ex)
             {
                 logger.Error(ex);
                 System.Windows.Application.Current.Dispatcher.Invoke(() => MessageBox.Show("异常", ex.Message, true));
-                IDCardWatcer.Start();
+                IDCardWatcher.Start();
             }
         }
         
@@ -94,7 +94,7 @@ namespace TicketClient.WPF
          /// </summary>
          public static void TriggerProcessCompleted(IDCard card)
         {
-            IDCardWatcer.Stop();
+            IDCardWatcher.Stop();
             if (OnProcessCompleted != null)
             {
                 OnProcessCompleted(card, new EventArgs());

@@ -20,8 +20,8 @@ namespace TicketClient.WPF
     public partial class MainForm : Window
     {
         public MainViewModel ViewModel;
-        public System.Timers.Timer StatusWatcer;
-        public System.Timers.Timer BackgroundWorkerWatcer;
+        public System.Timers.Timer StatusWatcher;
+        public System.Timers.Timer BackgroundWorkerWatcher;
         public BackgroundWorker ThingsWorker;
         public BackgroundWorker BackupWorker;
         public BackgroundWorker BookSyncWorker;
@@ -97,7 +97,7 @@ namespace TicketClient.WPF
                 return;
             }
             // ViewModel must exist before StartTimer runs, because StartTimer writes into
-            // ViewModel.StatusWatcer.
+            // ViewModel.StatusWatcher.
             this.DataContext = new MainViewModel();
             ViewModel = this.DataContext as MainViewModel;
             ViewModel.parent = this;
@@ -112,16 +112,16 @@ namespace TicketClient.WPF
             BookSyncWorker.DoWork += BookSyncWorker_DoWork;
             // The sync check runs every 60 s. Each worker decides for itself whether it needs to
             // run.
-            BackgroundWorkerWatcer = StartTimer(BackgroundWorkerWatcer, 60, new System.Timers.ElapsedEventHandler(BackgroundWorkerWatcer_Tick));
+            BackgroundWorkerWatcher = StartTimer(BackgroundWorkerWatcher, 60, new System.Timers.ElapsedEventHandler(BackgroundWorkerWatcher_Tick));
             // In ZhaJi mode the idle check runs every 60 s. Otherwise it runs every 1 s, so idle
             // return is about one second after the 30 s threshold.
             if (ViewModel.WorkMode == WorkModes.ZhaJi)
             {
-                StatusWatcer = StartTimer(StatusWatcer, 60, new System.Timers.ElapsedEventHandler(StatusWatcer_Tick));
+                StatusWatcher = StartTimer(StatusWatcher, 60, new System.Timers.ElapsedEventHandler(StatusWatcher_Tick));
             }
             else
             {
-                StatusWatcer = StartTimer(StatusWatcer, 1, new System.Timers.ElapsedEventHandler(StatusWatcer_Tick));
+                StatusWatcher = StartTimer(StatusWatcher, 1, new System.Timers.ElapsedEventHandler(StatusWatcher_Tick));
             }
             this.StateChanged += MainForm_StateChanged;
             // Reports window status 1 at startup. CloseWindow reports 2 on exit.
@@ -580,17 +580,17 @@ namespace TicketClient.WPF
             t.Elapsed -= handler;
             t.Elapsed += handler;
             t.Start();
-            // Every timer started here overwrites ViewModel.StatusWatcer. The last call in the
+            // Every timer started here overwrites ViewModel.StatusWatcher. The last call in the
             // constructor decides which timer it holds.
-            ViewModel.StatusWatcer = t;
+            ViewModel.StatusWatcher = t;
             return t;
         }
 
-        private void StatusWatcer_Tick(object sender, System.Timers.ElapsedEventArgs e)
+        private void StatusWatcher_Tick(object sender, System.Timers.ElapsedEventArgs e)
         {
             // The timer is stopped while the tick runs and restarted in finally. This prevents
             // overlapping ticks even when the work or the dialog is slow.
-            StatusWatcer.Stop();
+            StatusWatcher.Stop();
             try
             {
                 // More than 30000 ms with no user input sends the UI back through BackCommand. It
@@ -617,13 +617,13 @@ namespace TicketClient.WPF
             }
             finally
             {
-                StatusWatcer.Start();
+                StatusWatcher.Start();
             }
         }
 
-        private void BackgroundWorkerWatcer_Tick(object sender, System.Timers.ElapsedEventArgs e)
+        private void BackgroundWorkerWatcher_Tick(object sender, System.Timers.ElapsedEventArgs e)
         {
-            BackgroundWorkerWatcer.Stop();
+            BackgroundWorkerWatcher.Stop();
             try
             {
                 //备份票务信息
@@ -675,7 +675,7 @@ namespace TicketClient.WPF
             }
             finally
             {
-                BackgroundWorkerWatcer.Start();
+                BackgroundWorkerWatcher.Start();
             }
         }
 

@@ -22,7 +22,7 @@ namespace TicketClient.WPF
     {
         private static ILog logger = LogManager.GetLogger(typeof(MainViewModel));
         public MainForm parent;
-        public System.Timers.Timer StatusWatcer;
+        public System.Timers.Timer StatusWatcher;
         public WorkModes WorkMode { get; set; }
         private FaceHelper faceHelper = new FaceHelper();
         private PageWaitForZhaji zhajiPage = new PageWaitForZhaji();
