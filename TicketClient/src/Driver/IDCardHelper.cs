@@ -21,18 +21,18 @@ namespace TicketClient.Driver
             {
                 if(driver != null && driver.Test())
                 {
-                    _IDCardDirver = driver;
+                    _IDCardDriver = driver;
                     break;
                 }
             }
 
-            if(_IDCardDirver != null)
+            if(_IDCardDriver != null)
             {
-                logger.Info("Hint ID Card Driver: " + _IDCardDirver.DriverName);
+                logger.Info("Hint ID Card Driver: " + _IDCardDriver.DriverName);
             }
         }
 
-        private static IDCardDriver _IDCardDirver = null;
+        private static IDCardDriver _IDCardDriver = null;
 
         /// <summary>
         /// Lets an access violation raised inside a native reader DLL reach the catch blocks
@@ -45,22 +45,22 @@ namespace TicketClient.Driver
 
             try
             {
-                if(_IDCardDirver == null)
+                if(_IDCardDriver == null)
                 {
                     TryConnectDriver();
                 }
 
-                if(_IDCardDirver != null)
+                if(_IDCardDriver != null)
                 {
-                    _Card = _IDCardDirver.Read();
+                    _Card = _IDCardDriver.Read();
 
                     if (_Card == null || _Card.IsEmpty())
                     {
-                        System.Console.WriteLine(">>使用驱动：" + _IDCardDirver.DriverName + ",未检测到卡");
+                        System.Console.WriteLine(">>使用驱动：" + _IDCardDriver.DriverName + ",未检测到卡");
                     }
                     else
                     {
-                        System.Console.WriteLine("!!使用驱动：" + _IDCardDirver.DriverName + ",姓名：" + _Card.Name);
+                        System.Console.WriteLine("!!使用驱动：" + _IDCardDriver.DriverName + ",姓名：" + _Card.Name);
                     }
                 }
                 
@@ -88,13 +88,13 @@ namespace TicketClient.Driver
             {
                 if(pic != null)
                 {
-                    MemoryStream leftSteam = new MemoryStream();
-                    pic.Save(leftSteam, System.Drawing.Imaging.ImageFormat.Jpeg);
+                    MemoryStream stream = new MemoryStream();
+                    pic.Save(stream, System.Drawing.Imaging.ImageFormat.Jpeg);
 
-                    byte[] picByteArr = new byte[leftSteam.Length];
-                    leftSteam.Position = 0;
-                    leftSteam.Read(picByteArr, 0, (int)leftSteam.Length);
-                    leftSteam.Close();
+                    byte[] picByteArr = new byte[stream.Length];
+                    stream.Position = 0;
+                    stream.Read(picByteArr, 0, (int)stream.Length);
+                    stream.Close();
 
                     result = Convert.ToBase64String(picByteArr);
                 }
