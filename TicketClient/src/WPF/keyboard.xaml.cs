@@ -66,7 +66,7 @@ namespace TicketClient.WPF
             MaxLength = 18;
         }
 
-        public void AutoCanel(int seconds)
+        public void AutoCancel(int seconds)
         {
             // The timer is created once; later calls only change the interval and restart it, so
             // the Tick handler is attached just once.
@@ -76,7 +76,7 @@ namespace TicketClient.WPF
                 AutoCloser.Interval = TimeSpan.FromSeconds(seconds);
                 AutoCloser.Tick += (sender, e) =>
                 {
-                    // Stopped on its tick, so Cancel is raised once; AutoCanel starts it again.
+                    // Stopped on its tick, so Cancel is raised once; AutoCancel starts it again.
                     AutoCloser.Stop();
                     ButtonCancel_Click(sender, null);
                 };
@@ -93,7 +93,7 @@ namespace TicketClient.WPF
         private void Number_Click(object sender, RoutedEventArgs e)
         {
             // Any digit press stops the auto-cancel countdown for good; it only runs again if the
-            // host calls AutoCanel once more.
+            // host calls AutoCancel once more.
             if (AutoCloser!=null)
             {
                 AutoCloser.Stop();

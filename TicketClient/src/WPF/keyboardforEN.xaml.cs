@@ -50,7 +50,7 @@ namespace TicketClient.WPF
         /// The first call creates the timer and hooks Tick once. Later calls only change the
         /// interval and restart it. The timer stops on its tick, so Cancel is raised once.
         /// </summary>
-        public void AutoCanel(int seconds)
+        public void AutoCancel(int seconds)
         {
             if (AutoCloser == null)
             {
