@@ -27,7 +27,7 @@ namespace TicketClient.WPF
             InitializeComponent();
         }
         #region PlaceHolder的支持代码
-        public static readonly DependencyProperty PlaceHolderPropertyProperty = DependencyProperty.Register("PlaceHolder", typeof(string), typeof(keyboardForEN), new PropertyMetadata(""));
+        public static readonly DependencyProperty PlaceHolderProperty = DependencyProperty.Register("PlaceHolder", typeof(string), typeof(keyboardForEN), new PropertyMetadata(""));
         /// <summary>
         /// Only this CLR setter copies the text into PlaceHolderTextControl. A value set through
         /// SetValue or a binding changes the property but not the visible text.
@@ -36,11 +36,11 @@ namespace TicketClient.WPF
         {
             get
             {
-                return GetValue(PlaceHolderPropertyProperty) as string;
+                return GetValue(PlaceHolderProperty) as string;
             }
             set
             {
-                SetValue(PlaceHolderPropertyProperty, value);
+                SetValue(PlaceHolderProperty, value);
                 PlaceHolderTextControl.Text = value;
             }
         }
