@@ -213,12 +213,12 @@ namespace TicketClient.WPF
             {
             }
             //额外广告
-            List<string> keyses = new List<string>();
-            keyses.Add("PRINT_TICKET_EXTRA");
-            keyses.Add("PRINT_TICKET_EXTRA1");
-            keyses.Add("PRINT_TICKET_EXTRA2");
-            keyses.Add("PRINT_TICKET_EXTRA3");
-            foreach (string key in keyses)
+            List<string> keys = new List<string>();
+            keys.Add("PRINT_TICKET_EXTRA");
+            keys.Add("PRINT_TICKET_EXTRA1");
+            keys.Add("PRINT_TICKET_EXTRA2");
+            keys.Add("PRINT_TICKET_EXTRA3");
+            foreach (string key in keys)
             {
                 AddToLines(lines, SystemControl.Get(key, null), 10);
             }
