@@ -149,56 +149,56 @@ namespace TicketClient.Driver
                 // after the WriteByte loop.
                 msPhotoBmp.Position = 0;
                 System.Drawing.Image imgPhoto = System.Drawing.Image.FromStream(msPhotoBmp);
-                byte[] res1 = new byte[128];
+                byte[] name = new byte[128];
                 // bufSize is reset to 128 before every call because each call overwrites it with
                 // the returned length.
                 bufSize = 128;
-                GetPeopleName(ref res1[0], ref bufSize);
+                GetPeopleName(ref name[0], ref bufSize);
 
-                byte[] res11 = new byte[128];
+                byte[] chineseName = new byte[128];
                 bufSize = 128;
-                GetPeopleChineseName(ref res11[0], ref bufSize);
+                GetPeopleChineseName(ref chineseName[0], ref bufSize);
 
-                byte[] res3 = new byte[128];
+                byte[] idCode = new byte[128];
                 bufSize = 128;
-                GetPeopleIDCode(ref res3[0], ref bufSize);
+                GetPeopleIDCode(ref idCode[0], ref bufSize);
 
-                byte[] res4 = new byte[128];
+                byte[] nation = new byte[128];
                 bufSize = 128;
-                GetPeopleNation(ref res4[0], ref bufSize);
+                GetPeopleNation(ref nation[0], ref bufSize);
 
-                byte[] res4Code = new byte[128];
+                byte[] nationCode = new byte[128];
                 bufSize = 128;
-                GetNationCode(ref res4Code[0], ref bufSize);
+                GetNationCode(ref nationCode[0], ref bufSize);
 
-                byte[] res9 = new byte[128];
+                byte[] startDate = new byte[128];
                 bufSize = 128;
-                GetStartDate(ref res9[0], ref bufSize);
+                GetStartDate(ref startDate[0], ref bufSize);
 
-                byte[] res5 = new byte[128];
+                byte[] birthday = new byte[128];
                 bufSize = 128;
-                GetPeopleBirthday(ref res5[0], ref bufSize);
+                GetPeopleBirthday(ref birthday[0], ref bufSize);
 
-                byte[] res6 = new byte[128];
+                byte[] address = new byte[128];
                 bufSize = 128;
-                GetPeopleAddress(ref res6[0], ref bufSize);
+                GetPeopleAddress(ref address[0], ref bufSize);
 
-                byte[] res10 = new byte[128];
+                byte[] endDate = new byte[128];
                 bufSize = 128;
-                GetEndDate(ref res10[0], ref bufSize);
+                GetEndDate(ref endDate[0], ref bufSize);
 
-                byte[] res2 = new byte[128];
+                byte[] department = new byte[128];
                 bufSize = 128;
-                GetDepartment(ref res2[0], ref bufSize);
+                GetDepartment(ref department[0], ref bufSize);
 
-                byte[] res8 = new byte[128];
+                byte[] sex = new byte[128];
                 bufSize = 128;
-                GetPeopleSex(ref res8[0], ref bufSize);
+                GetPeopleSex(ref sex[0], ref bufSize);
 
-                byte[] res7 = new byte[128];
-                // CVR_GetSAMID takes no length, so res7 must be large enough for whatever the DLL
+                byte[] samId = new byte[128];
+                // CVR_GetSAMID takes no length, so samId must be large enough for whatever the DLL
                 // writes.
-                CVR_GetSAMID(ref res7[0]);
+                CVR_GetSAMID(ref samId[0]);
 
                 bool isCN = true;
                 byte[] _cardType = new byte[32];
@@ -217,19 +217,19 @@ namespace TicketClient.Driver
 
                 if (!isCN)
                 {
-                    _Card.CNName =  ByteToString(res11);
+                    _Card.CNName =  ByteToString(chineseName);
                 }
-                _Card.Name = ByteToString(res1);
-                _Card.Gender = ByteToString(res8);
-                _Card.Nation = ByteToString(res4);
-                _Card.NationCode = ByteToString(res4Code);
-                _Card.BirthDay = ByteToString(res5);
-                _Card.Code = ByteToString(res3);
-                _Card.Address = ByteToString(res6);
-                _Card.Agency = ByteToString(res2);
-                _Card.ExpireStart = ByteToString(res9);
-                _Card.ExpireEnd = ByteToString(res10);
-                _Card.SAMID = ByteToString(res7);
+                _Card.Name = ByteToString(name);
+                _Card.Gender = ByteToString(sex);
+                _Card.Nation = ByteToString(nation);
+                _Card.NationCode = ByteToString(nationCode);
+                _Card.BirthDay = ByteToString(birthday);
+                _Card.Code = ByteToString(idCode);
+                _Card.Address = ByteToString(address);
+                _Card.Agency = ByteToString(department);
+                _Card.ExpireStart = ByteToString(startDate);
+                _Card.ExpireEnd = ByteToString(endDate);
+                _Card.SAMID = ByteToString(samId);
                 _Card.Head = new System.Drawing.Bitmap(imgPhoto);
             }
             catch (Exception)
