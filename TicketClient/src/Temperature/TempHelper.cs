@@ -13,11 +13,11 @@ namespace TicketClient.Temperature
 {
     public class TempHelper
     {
+        private static ILog logger = LogManager.GetLogger(typeof(TempHelper));
         /// <summary>
         /// Shared by every read; one chunk and its follow-up bytes are assembled here before
         /// decoding, so only one handler may use it at a time.
         /// </summary>
-        private static ILog logger = LogManager.GetLogger(typeof(TempHelper));
         private static byte[] buffer = new byte[1024 * 512];
         /// <summary>
         /// Value 2 selects the 40-step read wait and the type-2 end-of-packet checks in
