@@ -125,7 +125,7 @@ namespace TicketClient.WPF
             }
             this.StateChanged += MainForm_StateChanged;
             // Reports window status 1 at startup. CloseWindow reports 2 on exit.
-            SystemControl.ReportWindowStatus(0, 0, 1);
+            SystemControl.ReportWindowStatus(0, 0, (int)WindowStatus.OnLine);
         }
 
         private void MainForm_StateChanged(object sender, EventArgs e)
@@ -718,7 +718,7 @@ namespace TicketClient.WPF
             }
             else
             {
-                SystemControl.ReportWindowStatus(0, 0, 2);
+                SystemControl.ReportWindowStatus(0, 0, (int)WindowStatus.OffLine);
             }
         }
     }
