@@ -20,8 +20,8 @@ namespace TicketClient.WPF
     public partial class MainForm : Window
     {
         public MainViewModel ViewModel;
-        public System.Timers.Timer StatusWatcer;
-        public System.Timers.Timer BackgroundWorkerWatcer;
+        public System.Timers.Timer StatusWatcher;
+        public System.Timers.Timer BackgroundWorkerWatcher;
         public BackgroundWorker ThingsWorker;
         public BackgroundWorker BackupWorker;
         public BackgroundWorker BookSyncWorker;
@@ -97,7 +97,7 @@ namespace TicketClient.WPF
                 return;
             }
             // ViewModel must exist before StartTimer runs, because StartTimer writes into
-            // ViewModel.StatusWatcer.
+            // ViewModel.StatusWatcher.
             this.DataContext = new MainViewModel();
             ViewModel = this.DataContext as MainViewModel;
             ViewModel.parent = this;
@@ -112,20 +112,20 @@ namespace TicketClient.WPF
             BookSyncWorker.DoWork += BookSyncWorker_DoWork;
             // The sync check runs every 60 s. Each worker decides for itself whether it needs to
             // run.
-            BackgroundWorkerWatcer = StartTimer(BackgroundWorkerWatcer, 60, new System.Timers.ElapsedEventHandler(BackgroundWorkerWatcer_Tick));
+            BackgroundWorkerWatcher = StartTimer(BackgroundWorkerWatcher, 60, new System.Timers.ElapsedEventHandler(BackgroundWorkerWatcher_Tick));
             // In ZhaJi mode the idle check runs every 60 s. Otherwise it runs every 1 s, so idle
             // return is about one second after the 30 s threshold.
             if (ViewModel.WorkMode == WorkModes.ZhaJi)
             {
-                StatusWatcer = StartTimer(StatusWatcer, 60, new System.Timers.ElapsedEventHandler(StatusWatcer_Tick));
+                StatusWatcher = StartTimer(StatusWatcher, 60, new System.Timers.ElapsedEventHandler(StatusWatcher_Tick));
             }
             else
             {
-                StatusWatcer = StartTimer(StatusWatcer, 1, new System.Timers.ElapsedEventHandler(StatusWatcer_Tick));
+                StatusWatcher = StartTimer(StatusWatcher, 1, new System.Timers.ElapsedEventHandler(StatusWatcher_Tick));
             }
             this.StateChanged += MainForm_StateChanged;
             // Reports window status 1 at startup. CloseWindow reports 2 on exit.
-            SystemControl.ReportWindowStatus(0, 0, 1);
+            SystemControl.ReportWindowStatus(0, 0, (int)WindowStatus.OnLine);
         }
 
         private void MainForm_StateChanged(object sender, EventArgs e)
@@ -240,8 +240,8 @@ namespace TicketClient.WPF
 
             //体温感知设备
             // In gate mode MainViewModel has already probed the ports and opened the thermometer.
-            if (!TempHelper.initlized) TempHelper.LoadPorts();
-            List<DevicesEntry> tempDevices = TempHelper.AvaliableDevices;
+            if (!TempHelper.initialized) TempHelper.LoadPorts();
+            List<DevicesEntry> tempDevices = TempHelper.AvailableDevices;
             string tempDev = ConfigHelper.Read<string>("temperature.ini");
             MenuItem tempDevMenu = new MenuItem("体温感知");
             foreach(var item in tempDevices)
@@ -251,7 +251,7 @@ namespace TicketClient.WPF
                 tempDevMenu.MenuItems.Add(m);
                 // With nothing saved, the item is checked only if it is the same instance as
                 // TempHelper.Device. Otherwise matching is by name only.
-                if((string.IsNullOrEmpty(tempDev) && (object)TempHelper.Device==(object)item) || item.Name == tempDev)
+                if((string.IsNullOrEmpty(tempDev) && TempHelper.Device==item) || item.Name == tempDev)
                 {
                     m.Checked = true;
                 }
@@ -450,11 +450,11 @@ namespace TicketClient.WPF
             {
                 logger.Info("同步预约数据");
                 TorroTro.Model.BaishuiModel mbxt = new TorroTro.Model.BaishuiModel(SystemControl.Get("REALNAME_CHECK_API"));
-                TorroTro.Request.SmzJhxtGetYyxxRequest queryNSRXXRequest = new TorroTro.Request.SmzJhxtGetYyxxRequest();
-                queryNSRXXRequest.bsdt_djxh = SystemControl.Get("BS_TAX_REGNUM");
-                queryNSRXXRequest.rq_q = DateTime.Now.ToString("yyyy-MM-dd");
-                queryNSRXXRequest.rq_z = DateTime.Now.ToString("yyyy-MM-dd");
-                var dataObject = mbxt.SmzJhxtGetYyxx(queryNSRXXRequest);
+                TorroTro.Request.SmzJhxtGetYyxxRequest queryYyxxRequest = new TorroTro.Request.SmzJhxtGetYyxxRequest();
+                queryYyxxRequest.bsdt_djxh = SystemControl.Get("BS_TAX_REGNUM");
+                queryYyxxRequest.rq_q = DateTime.Now.ToString("yyyy-MM-dd");
+                queryYyxxRequest.rq_z = DateTime.Now.ToString("yyyy-MM-dd");
+                var dataObject = mbxt.SmzJhxtGetYyxx(queryYyxxRequest);
                 if(dataObject!=null && dataObject.result!=null)
                 {
                     if (dataObject.result.dataList != null)
@@ -580,17 +580,17 @@ namespace TicketClient.WPF
             t.Elapsed -= handler;
             t.Elapsed += handler;
             t.Start();
-            // Every timer started here overwrites ViewModel.StatusWatcer. The last call in the
+            // Every timer started here overwrites ViewModel.StatusWatcher. The last call in the
             // constructor decides which timer it holds.
-            ViewModel.StatusWatcer = t;
+            ViewModel.StatusWatcher = t;
             return t;
         }
 
-        private void StatusWatcer_Tick(object sender, System.Timers.ElapsedEventArgs e)
+        private void StatusWatcher_Tick(object sender, System.Timers.ElapsedEventArgs e)
         {
             // The timer is stopped while the tick runs and restarted in finally. This prevents
             // overlapping ticks even when the work or the dialog is slow.
-            StatusWatcer.Stop();
+            StatusWatcher.Stop();
             try
             {
                 // More than 30000 ms with no user input sends the UI back through BackCommand. It
@@ -617,13 +617,13 @@ namespace TicketClient.WPF
             }
             finally
             {
-                StatusWatcer.Start();
+                StatusWatcher.Start();
             }
         }
 
-        private void BackgroundWorkerWatcer_Tick(object sender, System.Timers.ElapsedEventArgs e)
+        private void BackgroundWorkerWatcher_Tick(object sender, System.Timers.ElapsedEventArgs e)
         {
-            BackgroundWorkerWatcer.Stop();
+            BackgroundWorkerWatcher.Stop();
             try
             {
                 //备份票务信息
@@ -675,7 +675,7 @@ namespace TicketClient.WPF
             }
             finally
             {
-                BackgroundWorkerWatcer.Start();
+                BackgroundWorkerWatcher.Start();
             }
         }
 
@@ -718,7 +718,7 @@ namespace TicketClient.WPF
             }
             else
             {
-                SystemControl.ReportWindowStatus(0, 0, 2);
+                SystemControl.ReportWindowStatus(0, 0, (int)WindowStatus.OffLine);
             }
         }
     }

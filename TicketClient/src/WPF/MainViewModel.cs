@@ -22,7 +22,7 @@ namespace TicketClient.WPF
     {
         private static ILog logger = LogManager.GetLogger(typeof(MainViewModel));
         public MainForm parent;
-        public System.Timers.Timer StatusWatcer;
+        public System.Timers.Timer StatusWatcher;
         public WorkModes WorkMode { get; set; }
         private FaceHelper faceHelper = new FaceHelper();
         private PageWaitForZhaji zhajiPage = new PageWaitForZhaji();
@@ -196,7 +196,7 @@ namespace TicketClient.WPF
 
         private void Start()
         {
-            if (!StepManager.CheckAviable())
+            if (!StepManager.CheckAvailable())
             {
                 MessageBox.Show("提示", SystemControl.Get("TICKET_ENABLED_MSG", "未到取号时间或已过取号时间"), true);
                 return;

@@ -148,9 +148,9 @@ namespace TicketClient.WPF
             lines.Add(new PrintLine(_biz.NAME, 15));
 
             //尝试获取号类特定内容(目前特指手机尾号)
-            String STKT_TEXT = ValidationManager.DefaultPhone;
-            IDCard NTKT_TEXT = ValidationManager.IDCard;
-            string sp = SystemControl.TryFindSpecialText(STKT_TEXT, NTKT_TEXT);
+            String phone = ValidationManager.DefaultPhone;
+            IDCard card = ValidationManager.IDCard;
+            string sp = SystemControl.TryFindSpecialText(phone, card);
             //票号
             if (t.GetTicketCate() == ticket_type.book)
             {
@@ -213,12 +213,12 @@ namespace TicketClient.WPF
             {
             }
             //额外广告
-            List<string> keyses = new List<string>();
-            keyses.Add("PRINT_TICKET_EXTRA");
-            keyses.Add("PRINT_TICKET_EXTRA1");
-            keyses.Add("PRINT_TICKET_EXTRA2");
-            keyses.Add("PRINT_TICKET_EXTRA3");
-            foreach (string key in keyses)
+            List<string> keys = new List<string>();
+            keys.Add("PRINT_TICKET_EXTRA");
+            keys.Add("PRINT_TICKET_EXTRA1");
+            keys.Add("PRINT_TICKET_EXTRA2");
+            keys.Add("PRINT_TICKET_EXTRA3");
+            foreach (string key in keys)
             {
                 AddToLines(lines, SystemControl.Get(key, null), 10);
             }
@@ -237,9 +237,9 @@ namespace TicketClient.WPF
         {
             // All sizes scale against a 400-unit-wide reference page. For example, a 280-wide page
             // gives size 0.7, so a 25pt ticket number prints at 17.5pt.
-            float itemPrinter = ev.PageBounds.Width;
+            float pageWidth = ev.PageBounds.Width;
             ev.PageSettings.Margins = new System.Drawing.Printing.Margins(0, 0, 0, 0);
-            float size = itemPrinter / 400;
+            float size = pageWidth / 400;
             float fix = 0f;
             System.Drawing.StringFormat format = new System.Drawing.StringFormat();
             format.Alignment = System.Drawing.StringAlignment.Center;
@@ -267,7 +267,7 @@ namespace TicketClient.WPF
                     height = ev.Graphics.MeasureString(line.text, font, ev.PageBounds.Width, format).Height;
                     System.Drawing.RectangleF rectF = new System.Drawing.RectangleF();
                     rectF.Location = new System.Drawing.PointF(0, fix);
-                    rectF.Size = new System.Drawing.Size((Int32)ev.PageBounds.Width, (Int32)height);
+                    rectF.Size = new System.Drawing.Size(ev.PageBounds.Width, (Int32)height);
                     //绘制文本
                     ev.Graphics.DrawString(line.text, font, System.Drawing.Brushes.Black, rectF, format);
                     fix += height;
@@ -354,7 +354,7 @@ namespace TicketClient.WPF
     /// </summary>
     public class StepManager
     {
-        public static List<TimeRange> AvalibleTime;
+        public static List<TimeRange> AvailableTime;
         private static Dictionary<string, Page> PageCache = new Dictionary<string, Page>();
         public static List<ActionInfo> Actions;
         public static List<StepsInfo> Steps;
@@ -368,7 +368,7 @@ namespace TicketClient.WPF
         /// <summary>
         /// 依据当前的时间戳检查功能是否可用
         /// </summary>
-        public static bool CheckAviable()
+        public static bool CheckAvailable()
         {
             bool bret = false;
             // Server time is used for the comparison, while the windows are built on the local
@@ -378,21 +378,21 @@ namespace TicketClient.WPF
             {
                 // A malformed configuration makes parsing throw, and the kiosk then reports
                 // unavailable.
-                ResetAvilableTime(SystemControl.GetFromDB("TICKET_ENABLED_TIME", null));
+                ResetAvailableTime(SystemControl.GetFromDB("TICKET_ENABLED_TIME", null));
             }
             catch (Exception) { return false; }
             // Nothing configured: unavailable at all times.
-            if (AvalibleTime == null)
+            if (AvailableTime == null)
             {
                 return false;
             }
-            if (AvalibleTime.Count > 0)
+            if (AvailableTime.Count > 0)
             {
                 // This rebuilds the windows from the same string so they carry today's date when
                 // the date has changed since the last parse.
-                ResetAvilableTime(AvalibleTime.First().Config);
+                ResetAvailableTime(AvailableTime.First().Config);
             }
-            foreach (TimeRange t in AvalibleTime)
+            foreach (TimeRange t in AvailableTime)
             {
                 // Both ends are inclusive. A window whose end is earlier than its start, such as
                 // one spanning midnight, never matches.
@@ -432,12 +432,12 @@ namespace TicketClient.WPF
         /// "08:30-12:00|13:30-17:00". Each piece needs a "-" or indexing [1] throws. Empty input
         /// leaves the previous windows as they were.
         /// </summary>
-        public static void ResetAvilableTime(string time_configs)
+        public static void ResetAvailableTime(string time_configs)
         {
             if (!string.IsNullOrEmpty(time_configs))
             {
                 string[] sets = time_configs.Split("|".ToCharArray());
-                AvalibleTime = new List<TimeRange>();
+                AvailableTime = new List<TimeRange>();
                 foreach (string s in sets)
                 {
                     TimeRange t = new TimeRange();
@@ -445,7 +445,7 @@ namespace TicketClient.WPF
                     t.TimeStart = Convert.ToDateTime(date + " " + s.Split("-".ToCharArray())[0]);
                     t.TimeEnd = Convert.ToDateTime(date + " " + s.Split("-".ToCharArray())[1]);
                     t.Config = time_configs;
-                    AvalibleTime.Add(t);
+                    AvailableTime.Add(t);
                 }
             }
         }
