@@ -11,12 +11,11 @@ namespace QueuingSystemSDK
         }
 
         /// <summary>
-        /// Despite the parameter name, this takes JSON text, not a file path or address. If the
-        /// text deserializes to null, the first copy throws NullReferenceException.
+        /// If the text deserializes to null, the first copy throws NullReferenceException.
         /// </summary>
-        public Vs2010Params(string adress)
+        public Vs2010Params(string json)
         {
-            Vs2010Params param = JsonUtils.JsonDeserialize<Vs2010Params>(adress);
+            Vs2010Params param = JsonUtils.JsonDeserialize<Vs2010Params>(json);
             this.LocalPort = param.LocalPort;
             this.Host = param.Host;
             this.HostPort = param.HostPort;
