@@ -297,7 +297,7 @@ namespace QueuingSystemSDK
                 // The returned ID identifies this driver instance for the calls that follow. A
                 // fresh instance is created for every message, so concurrent or repeated sends
                 // never share driver state through this method.
-                uint intPtr = QSLED_S.CommuDll_NewInstance();//创建实例
+                uint InstanceID = QSLED_S.CommuDll_NewInstance();//创建实例
                 try
                 {
                     // Encoding.Default is the machine's ANSI code page. The bytes the sign receives
@@ -314,7 +314,7 @@ namespace QueuingSystemSDK
                     // 9600. A sign configured for a different speed or area will not receive the text
                     // through this method. A result other than 1 (success) is thrown, so driver-side
                     // failures such as a closed port reach the caller.
-                    int result = QSLED_S.CommuDll_SendCharcodeDataCom(intPtr, 1, 0, 0, content, comName, 9600, address);
+                    int result = QSLED_S.CommuDll_SendCharcodeDataCom(InstanceID, 1, 0, 0, content, comName, 9600, address);
                     if (result != 1)
                     {
                         throw new LEDException("CommuDll_SendCharcodeDataCom：" + result, null);
@@ -324,7 +324,7 @@ namespace QueuingSystemSDK
                 {
                     // The instance is released after a failed send too. Each call to SendText
                     // creates and deletes exactly one instance.
-                    QSLED_S.CommuDll_DelInstance(intPtr);//删除实例
+                    QSLED_S.CommuDll_DelInstance(InstanceID);//删除实例
                 }
             }
             catch (Exception ee)
