@@ -712,13 +712,13 @@ namespace AndroidRankSDK
             }
         }
 
-        public static void ShowString(String lED_TEXT, String v, Brush red, SocketHelper.DG_CallBack callBack = null)
+        public static void ShowString(String lED_TEXT, String title, Brush color, SocketHelper.DG_CallBack callBack = null)
         {
             lock (locker)
             {
                 // Throws NullReferenceException if initialize has not run yet, since androidClient
                 // is still null.
-                androidClient.ShowString(lED_TEXT, v, red, null, callBack);
+                androidClient.ShowString(lED_TEXT, title, color, null, callBack);
             }
         }
 
@@ -804,13 +804,13 @@ namespace AndroidRankSDK
 
 
 
-        public static void welcome(String lED_TEXT, String v, Person person, SocketHelper.DG_CallBack callBack = null)
+        public static void welcome(String lED_TEXT, String title, Person person, SocketHelper.DG_CallBack callBack = null)
         {
             // 评价器欢迎界面，停止截屏
             cancelPrintScreen();
             // Screen mirroring is stopped first so the welcome page is not overwritten by the next
             // frame.
-            androidClient.welcome(lED_TEXT, v, person, callBack);
+            androidClient.welcome(lED_TEXT, title, person, callBack);
         }
 
         public static String GetHead(employee currentEmployee)
