@@ -1089,7 +1089,7 @@ namespace AndroidRankSDK
             return "data:image/png;base64," + Convert.ToBase64String(heByte);
         }
 
-        public static Boolean GetPicThumbnail(System.Drawing.Image baseImage, System.IO.MemoryStream ms, int flag, double percent)
+        public static Boolean GetPicThumbnail(System.Drawing.Image baseImage, System.IO.MemoryStream ms, int quality, double percent)
         {
             // PercentImage returns null on failure, and then reading RawFormat throws outside the
             // try block.
@@ -1098,7 +1098,7 @@ namespace AndroidRankSDK
 
             EncoderParameters ep = new EncoderParameters();
             long[] qy = new long[1];
-            qy[0] = flag;
+            qy[0] = quality;
             //创建 System.Drawing.Imaging.EncoderParameter 对象   
             EncoderParameter eParam = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, qy);
             ep.Param[0] = eParam;
