@@ -337,10 +337,10 @@ namespace QueuingSystemSDK
                         // Screen number is fixed at 1, and ramFlash is passed as the display
                         // position. Encoding.Default is the machine's ANSI code page, so the bytes
                         // depend on the system locale. The DLL reads a 0-terminated string.
-                        int dual = SendStrToLed(card, 1, ramFlash, dest, Encoding.Default.GetBytes(string.Join("", listChars) + "\0"));
+                        int result = SendStrToLed(card, 1, ramFlash, dest, Encoding.Default.GetBytes(string.Join("", listChars) + "\0"));
                         SendEnAbleToLed(card, 1);
-                        logger.DebugFormat("发送结果：{0}", dual);
-                        Console.WriteLine(dual);
+                        logger.DebugFormat("发送结果：{0}", result);
+                        Console.WriteLine(result);
                         //  释放指针
                         Marshal.FreeHGlobal(dest);
                     }
