@@ -67,9 +67,9 @@ namespace QueuingSystemSDK
             return strResult;
         }
 
-        public static string DecodeBase64(string result)
+        public static string DecodeBase64(string source)
         {
-            return DecodeBase64(System.Text.Encoding.UTF8, result);
+            return DecodeBase64(System.Text.Encoding.UTF8, source);
         }
         /// <summary>
         /// Does nothing unless the app is ClickOnce network-deployed. The check and download run
