@@ -36,11 +36,11 @@ namespace QueuingSystemSDK
                 g.DrawImage(image, rectangle);
             if (!string.IsNullOrEmpty(text))
             {
-                Font fount = new Font("微软雅黑", 20f);
+                Font font = new Font("微软雅黑", 20f);
                 //使文字显示的比较平滑
                 g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
                 //写字 字体 颜色 坐标
-                g.DrawString(text, fount, Brushes.White, rectangle.X + Convert.ToInt32(rectangle.Width * 0.40), (rectangle.Y + 30));
+                g.DrawString(text, font, Brushes.White, rectangle.X + Convert.ToInt32(rectangle.Width * 0.40), (rectangle.Y + 30));
             }
         }
     }

@@ -116,7 +116,7 @@ namespace QueuingSystemSDK
             return bmp;
         }
 
-        public static DateTime LaseSend = DateTime.Now;
+        public static DateTime LastSend = DateTime.Now;
         /// <summary>
         /// Returns 0 once the picture is sent; a failure is thrown as LEDException.
         /// </summary>
@@ -156,8 +156,8 @@ namespace QueuingSystemSDK
             }
             finally
             {
-                // Updated in finally, so LaseSend records the last attempt, even one that failed.
-                LaseSend = DateTime.Now;
+                // Updated in finally, so LastSend records the last attempt, even one that failed.
+                LastSend = DateTime.Now;
                 // Forces a full collection after every send, which adds a pause to each call.
                 GC.Collect();
             }

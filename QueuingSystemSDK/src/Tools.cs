@@ -130,7 +130,7 @@ namespace QueuingSystemSDK
             }
         }
 
-        public static void WirteVersionToFile()
+        public static void WriteVersionToFile()
         {
             try
             {

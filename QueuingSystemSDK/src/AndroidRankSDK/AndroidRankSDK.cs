@@ -86,12 +86,12 @@ namespace QueuingSystemSDK.AndroidRankSDK
             asyncSocket.AsyncSendOneway(sendBuffer);
         }
 
-        public void initialize(string title, employee e, int sencond, SocketHelper.DG_CallBack callBack = null)
+        public void initialize(string title, employee e, int seconds, SocketHelper.DG_CallBack callBack = null)
         {
             logger.Info("EvaluateClient initialize");
             SocketService.Title = title;
             SocketService.Employee = e;
-            SocketService.Seconds = sencond;
+            SocketService.Seconds = seconds;
             try
             {
                 SocketMsg msg = new SocketMsg()
@@ -111,7 +111,7 @@ namespace QueuingSystemSDK.AndroidRankSDK
                     grade = 0,
                     part = "窗口业务员"
                 };
-                msg.stopsecond = sencond;
+                msg.stopsecond = seconds;
                 msg.msg.person.avatar = GetHead(e);
                 byte[] content = msg.Wrapper();
 
@@ -285,7 +285,7 @@ namespace QueuingSystemSDK.AndroidRankSDK
             cancelPrintScreen = false;
         }
 
-        public void pauzeSyncScreen()
+        public void pauseSyncScreen()
         {
             cancelPrintScreen = true;
         }
@@ -293,7 +293,7 @@ namespace QueuingSystemSDK.AndroidRankSDK
         public void printScreen(SocketHelper.DG_CallBack callBack = null)
         {
             int headLen = SocketByteUtil.headLen;
-            // Runs until pauzeSyncScreen sets the volatile flag; each pass captures one frame and
+            // Runs until pauseSyncScreen sets the volatile flag; each pass captures one frame and
             // streams it in chunks.
             while (!cancelPrintScreen)
             {
@@ -765,7 +765,7 @@ namespace AndroidRankSDK
             {
                 if (screenSocket != null)
                 {
-                    screenSocket.pauzeSyncScreen();
+                    screenSocket.pauseSyncScreen();
                     // Waiting on the task keeps the lock held until the mirroring thread has
                     // finished, including its 3-second pause, so no new session can start halfway
                     // through teardown.

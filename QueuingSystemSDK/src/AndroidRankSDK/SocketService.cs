@@ -97,14 +97,14 @@ namespace AndroidRankSDK
         /// Sends the idle screen with the clerk's details. The avatar is filled only when tag is
         /// true, which lets the caller skip the image lookup; e must not be null.
         /// </summary>
-        public static void initialize(string title, employee e, int sencond, bool tag = false)
+        public static void initialize(string title, employee e, int seconds, bool tag = false)
         {
             // Initialization cancels any rating flag left from an earlier evaluate.
             IsRanking = false;
             logger.Info("EvaluateClient initialize");
             Title = title;
             Employee = e;
-            Seconds = sencond;
+            Seconds = seconds;
 
             SocketMsg init = new SocketMsg();
             init.cmdId = SocketMsg.init;
@@ -125,7 +125,7 @@ namespace AndroidRankSDK
                 }, 
        
             };
-            init.stopsecond = sencond;
+            init.stopsecond = seconds;
             if (tag)
             {
                 init.msg.person.avatar = GetHead(e);
