@@ -68,8 +68,7 @@ namespace QueuingSystemSDK.AndroidRankSDK
                     // held by the client is still parsed and returned, and callers must check
                     // MsgId to tell it belongs to this request.
                     reset.WaitOne(waitTime);
-                    ResponseMsg rm = JsonUtils.JsonDeserialize<ResponseMsg>(asyncSocket.GetResponse());
-                    return rm;
+                    return JsonUtils.JsonDeserialize<ResponseMsg>(asyncSocket.GetResponse());
                 }
             }
             catch (Exception e)
@@ -970,8 +969,7 @@ namespace AndroidRankSDK
                         // Frames are scaled to 80% and saved as JPEG at quality 30 to keep each
                         // frame small enough for the chunked send.
                         GetPicThumbnail(image, ms, 30, 0.8);
-                        byte[] arr = ms.ToArray();
-                        return arr;
+                        return ms.ToArray();
                     }
                 }
             }
@@ -1278,8 +1276,7 @@ namespace AndroidRankSDK
             json += "\n";
             byte[] bBuffer = Encoding.UTF8.GetBytes(json);
             Console.WriteLine($" send ;{Encoding.UTF8.GetString(bBuffer)}");
-            byte[] bSend = SocketByteUtil.Wrapper(msgId, cmdId, bBuffer);
-            return bSend;
+            return SocketByteUtil.Wrapper(msgId, cmdId, bBuffer);
         }
     }
 }

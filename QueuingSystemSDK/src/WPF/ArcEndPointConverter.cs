@@ -55,8 +55,7 @@ namespace QueuingSystemSDK.WPF
             // Y is subtracted because screen Y grows downward, and the angle is measured from the
             // top. Diameter 100 and value 25 of 0–100 give fraction 0.25, 90° and the point (100,
             // 50). Fraction 1 lands back on the start point (50, 0).
-            var result = new Point(center.X + oppositeCathetus, center.Y - adjacentCathetus);
-            return result;
+            return new Point(center.X + oppositeCathetus, center.Y - adjacentCathetus);
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)

@@ -15,8 +15,7 @@ namespace QueuingSystemSDK.WPF
         {
             if (value is double && (double)value > 0)
             {
-                var result = new Point((double)value / 2, 0);
-                return result;
+                return new Point((double)value / 2, 0);
             }
 
             return new Point();
