@@ -87,7 +87,7 @@ namespace QueuingSystemSDK.WPF
 
                 // Visibility flips immediately, but the content is built later on the dispatcher
                 // queue, after the current work finishes.
-                spinnerDecorator.Dispatcher.BeginInvoke((System.Delegate)(new System.Action(() =>
+                spinnerDecorator.Dispatcher.BeginInvoke(new System.Action(() =>
                 {
                     spinnerDecorator.Background = new SolidColorBrush(Colors.White) { Opacity = 0.9 };
                     // The content is cleared and rebuilt on every activation, so a new Size takes
@@ -130,7 +130,7 @@ namespace QueuingSystemSDK.WPF
                     {
                         parentGrid.Children.Add(spinnerDecorator);
                     }
-                })), new object[0]);
+                }), new object[0]);
             }
 
 
