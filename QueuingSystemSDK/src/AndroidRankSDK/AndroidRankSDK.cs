@@ -553,19 +553,19 @@ namespace AndroidRankSDK
             logger.DebugFormat("run command {0}", command);
             try
             {
-                System.Diagnostics.Process proces = new System.Diagnostics.Process();
-                proces.StartInfo.FileName = "cmd.exe";
-                proces.StartInfo.UseShellExecute = false;
-                proces.StartInfo.RedirectStandardInput = true;
-                proces.StartInfo.RedirectStandardOutput = true;
-                proces.StartInfo.CreateNoWindow = true;
-                proces.StartInfo.Arguments = "/c " + command;
-                proces.Start();
+                System.Diagnostics.Process process = new System.Diagnostics.Process();
+                process.StartInfo.FileName = "cmd.exe";
+                process.StartInfo.UseShellExecute = false;
+                process.StartInfo.RedirectStandardInput = true;
+                process.StartInfo.RedirectStandardOutput = true;
+                process.StartInfo.CreateNoWindow = true;
+                process.StartInfo.Arguments = "/c " + command;
+                process.Start();
 
                 //开始读取
-                data = proces.StandardOutput.ReadToEnd();
-                proces.WaitForExit();
-                proces.Close();
+                data = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                process.Close();
                 if (!string.IsNullOrEmpty(data))
                 {
                     data = data.Trim();
