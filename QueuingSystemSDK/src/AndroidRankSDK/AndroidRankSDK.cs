@@ -68,8 +68,7 @@ namespace QueuingSystemSDK.AndroidRankSDK
                     // held by the client is still parsed and returned, and callers must check
                     // MsgId to tell it belongs to this request.
                     reset.WaitOne(waitTime);
-                    ResponseMsg rm = JsonUtils.JsonDeserialize<ResponseMsg>(asyncSocket.GetResponse());
-                    return rm;
+                    return JsonUtils.JsonDeserialize<ResponseMsg>(asyncSocket.GetResponse());
                 }
             }
             catch (Exception e)
@@ -86,12 +85,12 @@ namespace QueuingSystemSDK.AndroidRankSDK
             asyncSocket.AsyncSendOneway(sendBuffer);
         }
 
-        public void initialize(string title, employee e, int sencond, SocketHelper.DG_CallBack callBack = null)
+        public void initialize(string title, employee e, int seconds, SocketHelper.DG_CallBack callBack = null)
         {
             logger.Info("EvaluateClient initialize");
             SocketService.Title = title;
             SocketService.Employee = e;
-            SocketService.Seconds = sencond;
+            SocketService.Seconds = seconds;
             try
             {
                 SocketMsg msg = new SocketMsg()
@@ -111,7 +110,7 @@ namespace QueuingSystemSDK.AndroidRankSDK
                     grade = 0,
                     part = "窗口业务员"
                 };
-                msg.stopsecond = sencond;
+                msg.stopsecond = seconds;
                 msg.msg.person.avatar = GetHead(e);
                 byte[] content = msg.Wrapper();
 
@@ -285,7 +284,7 @@ namespace QueuingSystemSDK.AndroidRankSDK
             cancelPrintScreen = false;
         }
 
-        public void pauzeSyncScreen()
+        public void pauseSyncScreen()
         {
             cancelPrintScreen = true;
         }
@@ -293,7 +292,7 @@ namespace QueuingSystemSDK.AndroidRankSDK
         public void printScreen(SocketHelper.DG_CallBack callBack = null)
         {
             int headLen = SocketByteUtil.headLen;
-            // Runs until pauzeSyncScreen sets the volatile flag; each pass captures one frame and
+            // Runs until pauseSyncScreen sets the volatile flag; each pass captures one frame and
             // streams it in chunks.
             while (!cancelPrintScreen)
             {
@@ -554,19 +553,19 @@ namespace AndroidRankSDK
             logger.DebugFormat("run command {0}", command);
             try
             {
-                System.Diagnostics.Process proces = new System.Diagnostics.Process();
-                proces.StartInfo.FileName = "cmd.exe";
-                proces.StartInfo.UseShellExecute = false;
-                proces.StartInfo.RedirectStandardInput = true;
-                proces.StartInfo.RedirectStandardOutput = true;
-                proces.StartInfo.CreateNoWindow = true;
-                proces.StartInfo.Arguments = "/c " + command;
-                proces.Start();
+                System.Diagnostics.Process process = new System.Diagnostics.Process();
+                process.StartInfo.FileName = "cmd.exe";
+                process.StartInfo.UseShellExecute = false;
+                process.StartInfo.RedirectStandardInput = true;
+                process.StartInfo.RedirectStandardOutput = true;
+                process.StartInfo.CreateNoWindow = true;
+                process.StartInfo.Arguments = "/c " + command;
+                process.Start();
 
                 //开始读取
-                data = proces.StandardOutput.ReadToEnd();
-                proces.WaitForExit();
-                proces.Close();
+                data = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                process.Close();
                 if (!string.IsNullOrEmpty(data))
                 {
                     data = data.Trim();
@@ -712,13 +711,13 @@ namespace AndroidRankSDK
             }
         }
 
-        public static void ShowString(String lED_TEXT, String v, Brush red, SocketHelper.DG_CallBack callBack = null)
+        public static void ShowString(String lED_TEXT, String title, Brush color, SocketHelper.DG_CallBack callBack = null)
         {
             lock (locker)
             {
                 // Throws NullReferenceException if initialize has not run yet, since androidClient
                 // is still null.
-                androidClient.ShowString(lED_TEXT, v, red, null, callBack);
+                androidClient.ShowString(lED_TEXT, title, color, null, callBack);
             }
         }
 
@@ -765,7 +764,7 @@ namespace AndroidRankSDK
             {
                 if (screenSocket != null)
                 {
-                    screenSocket.pauzeSyncScreen();
+                    screenSocket.pauseSyncScreen();
                     // Waiting on the task keeps the lock held until the mirroring thread has
                     // finished, including its 3-second pause, so no new session can start halfway
                     // through teardown.
@@ -804,13 +803,13 @@ namespace AndroidRankSDK
 
 
 
-        public static void welcome(String lED_TEXT, String v, Person person, SocketHelper.DG_CallBack callBack = null)
+        public static void welcome(String lED_TEXT, String title, Person person, SocketHelper.DG_CallBack callBack = null)
         {
             // 评价器欢迎界面，停止截屏
             cancelPrintScreen();
             // Screen mirroring is stopped first so the welcome page is not overwritten by the next
             // frame.
-            androidClient.welcome(lED_TEXT, v, person, callBack);
+            androidClient.welcome(lED_TEXT, title, person, callBack);
         }
 
         public static String GetHead(employee currentEmployee)
@@ -970,8 +969,7 @@ namespace AndroidRankSDK
                         // Frames are scaled to 80% and saved as JPEG at quality 30 to keep each
                         // frame small enough for the chunked send.
                         GetPicThumbnail(image, ms, 30, 0.8);
-                        byte[] arr = ms.ToArray();
-                        return arr;
+                        return ms.ToArray();
                     }
                 }
             }
@@ -1089,7 +1087,7 @@ namespace AndroidRankSDK
             return "data:image/png;base64," + Convert.ToBase64String(heByte);
         }
 
-        public static Boolean GetPicThumbnail(System.Drawing.Image baseImage, System.IO.MemoryStream ms, int flag, double percent)
+        public static Boolean GetPicThumbnail(System.Drawing.Image baseImage, System.IO.MemoryStream ms, int quality, double percent)
         {
             // PercentImage returns null on failure, and then reading RawFormat throws outside the
             // try block.
@@ -1098,7 +1096,7 @@ namespace AndroidRankSDK
 
             EncoderParameters ep = new EncoderParameters();
             long[] qy = new long[1];
-            qy[0] = flag;
+            qy[0] = quality;
             //创建 System.Drawing.Imaging.EncoderParameter 对象   
             EncoderParameter eParam = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, qy);
             ep.Param[0] = eParam;
@@ -1278,8 +1276,7 @@ namespace AndroidRankSDK
             json += "\n";
             byte[] bBuffer = Encoding.UTF8.GetBytes(json);
             Console.WriteLine($" send ;{Encoding.UTF8.GetString(bBuffer)}");
-            byte[] bSend = SocketByteUtil.Wrapper(msgId, cmdId, bBuffer);
-            return bSend;
+            return SocketByteUtil.Wrapper(msgId, cmdId, bBuffer);
         }
     }
 }
